@@ -3,8 +3,6 @@ using Microsoft.Win32;
 using NAudio.Wave;
 using PdfSharp.Pdf;
 using RaltaRo.Controller;
-using RaltaRo.Model;
-using RaltaRo.XamlFiles;
 using System;
 using System.IO;
 using System.Linq;
@@ -19,7 +17,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Media.Effects;
 using System.Windows.Shapes;
 using System.Windows.Threading;
-using static RaltaRo.ListContent;
+using RaltaRo.ListContent;
 using Image = System.Windows.Controls.Image;
 using ListBox = System.Windows.Controls.ListBox;
 

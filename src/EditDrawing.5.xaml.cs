@@ -45,7 +45,7 @@ public partial class EditDrawing{
                             // The page index to open is carried in the FontSize of the type
                             // TextBlock, not in its text.
                             Utilities.listNotes[Utilities.currentNotesIndex].PageIndex = (int)type.FontSize;
-                            if (Utilities.listNotes[Utilities.currentNotesIndex].Type == NoteTypes.Task) {
+                            if (Utilities.listNotes[Utilities.currentNotesIndex].Type == NoteTypes.Tasks) {
                                 DataHandler.CreateNoteFolderFile(Utilities.listNotes[Utilities.currentNotesIndex].Name,
                                     Utilities.listNotes[Utilities.currentNotesIndex].Type);
                                 NavigationService.GetNavigationService(this)?.Navigate(new Uri("EditTasks.xaml",UriKind.RelativeOrAbsolute));
@@ -56,7 +56,7 @@ public partial class EditDrawing{
                             }else if(Utilities.listNotes[Utilities.currentNotesIndex].Type == NoteTypes.Draw){
                                 DataHandler.CreateNoteFolderFile(Utilities.listNotes[Utilities.currentNotesIndex].Name,
                                     Utilities.listNotes[Utilities.currentNotesIndex].Type);
-                                Settings.Default.LastOpenNoteIndex = Utilities.currentNotesIndex;
+                                Properties.Settings.Default.LastOpenNoteIndex = Utilities.currentNotesIndex;
                                 for (var i = 0; i < Utilities.listNotePads.Count; i++) {
                                     if (Utilities.listNotePads[i].Name ==
                                         Utilities.listNotes[Utilities.currentNotesIndex].NotePad) {
@@ -339,7 +339,7 @@ public partial class EditDrawing{
             // the same second share a name.
             string name = $"voice_{DateTime.Now.ToShortDateString().Replace(".", "")}_{DateTime.Now.Hour}{DateTime.Now.Minute}{DateTime.Now.Second}.wav";
             filePath = Path.Combine(dir, name);
-            r = new Recorder(Settings.Default.SoundInputDeviceID, dir, name);
+            r = new Recorder(Properties.Settings.Default.SoundInputDeviceID, dir, name);
             r.StartRecording();
         }
         else {

@@ -2,8 +2,6 @@ using NAudio.CoreAudioApi;
 using NAudio.Wave;
 using Ookii.Dialogs.Wpf;
 using RaltaRo.Controller;
-using RaltaRo.ViewModels;
-using BELTAZO_SystemInfo;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;

@@ -16,8 +16,7 @@ using System.Windows.Media;
 using System.Windows.Navigation;
 using System.Windows.Shapes;
 using System.Windows.Threading;
-using static RaltaRo.ListContent;
-using static RaltaRo.ListContent.LinkedContent;
+using RaltaRo.ListContent;
 using Notepad = RaltaRo.ListContent.NotesContent;
 using NAudio.Wave;
 

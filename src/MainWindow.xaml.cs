@@ -1,5 +1,4 @@
 using Ookii.Dialogs.Wpf;
-using Markdown.ColorCode;
 using Markdig;
 using Microsoft.Win32;
 using RaltaRo.ListContent;

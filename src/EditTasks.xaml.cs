@@ -1,0 +1,11 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace RaltaRo
+{
+    // SKELETON: to be filled by the windows-and-pages work.
+    public partial class EditTasks : Page
+    {
+
+    }
+}

@@ -1,0 +1,12 @@
+namespace RaltaRo
+{
+    public enum NoteTypes
+    {
+        None,
+        Tasks,
+        Text,
+        Draw,
+        Website,
+        File
+    }
+}

@@ -1,0 +1,10 @@
+namespace RaltaRo
+{
+    public enum SearchEnum
+    {
+        Note,
+        Workspace,
+        Page,
+        Internal
+    }
+}

@@ -1,0 +1,8 @@
+namespace RaltaRo.Enums
+{
+    public enum UndoRedoType
+    {
+        Element,
+        Stroke
+    }
+}

@@ -1,0 +1,8 @@
+namespace RaltaRo.ListContent
+{
+    public class StrokeStrength
+    {
+        public double Width { get; set; }
+        public double Height { get; set; }
+    }
+}
