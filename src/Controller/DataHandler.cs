@@ -7,6 +7,9 @@ namespace RaltaRo.Controller
     {
         public static string path = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
 
+        /// <summary>The app folder under path, as the callers build it: Notes/, Thumbnails/, Cache/.</summary>
+        public const string AppFolder = "/Notivity/App/";
+
         public static void Create() { }
         public static void Load() { }
         public static void Save() { }
