@@ -148,6 +148,11 @@ public partial class EditDrawing{
         }
     }
     
+    //Add button new strength: the page's timer shows the NewStrength panel
+    private void AddStrength_Btn_Click(object sender, RoutedEventArgs e) {
+        Utilities.newStrength = true;
+    }
+
     //Close button new strength
     private void CloseStrength_Btn_Click(object sender, RoutedEventArgs e) {
         TB_Width.Text = string.Empty;
