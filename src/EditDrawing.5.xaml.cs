@@ -42,9 +42,9 @@ public partial class EditDrawing{
                         }
                         if (index >= 0) {
                             Utilities.currentNotesIndex = index;
-                            // The page index to open is carried in the FontSize of the type
-                            // TextBlock, not in its text.
-                            Utilities.listNotes[Utilities.currentNotesIndex].PageIndex = (int)type.FontSize;
+                            // The page index to open is carried, plus one, in the FontSize of the
+                            // type TextBlock, not in its text.
+                            Utilities.listNotes[Utilities.currentNotesIndex].PageIndex = (int)type.FontSize - 1;
                             if (Utilities.listNotes[Utilities.currentNotesIndex].Type == NoteTypes.Tasks) {
                                 DataHandler.CreateNoteFolderFile(Utilities.listNotes[Utilities.currentNotesIndex].Name,
                                     Utilities.listNotes[Utilities.currentNotesIndex].Type);
@@ -105,16 +105,16 @@ public partial class EditDrawing{
 
     private void CB_ChooseLinkedNote_SelectionChanged(object sender, SelectionChangedEventArgs e) {
         var item = sender as ComboBox;
-        // With no note chosen (index below 2), there are no pages to pick, so the page chooser is
+        // With no note chosen (index below 1), there are no pages to pick, so the page chooser is
         // hidden.
-        if (item.SelectedIndex < 2) {
+        if (item.SelectedIndex < 1) {
             CB_ChoosePage.Visibility = Visibility.Collapsed;
         }
         else {
             CB_ChoosePage.Items.Clear();
-            // Items 0 and 1 of the combo box are not notes. Note entries start at index 2, so
-            // index 2 maps to listNotes[0].
-            foreach (var file in PageController.LoadPages(DataHandler.path + "/Notivity/App/Notes/" + Utilities.listNotes[item.SelectedIndex-2].Name + "/")) {
+            // Item 0 of the combo box is "None". Note entries start at index 1, so index 1 maps
+            // to listNotes[0].
+            foreach (var file in PageController.LoadPages(DataHandler.path + "/Notivity/App/Notes/" + Utilities.listNotes[item.SelectedIndex-1].Name + "/")) {
                 CB_ChoosePage.Items.Add(file.Name);
             }
             CB_ChoosePage.Visibility = Visibility.Visible;
@@ -337,7 +337,7 @@ public partial class EditDrawing{
     }
     private void StartRecording() {
         // A new recording starts only when a device exists and no recording is running.
-        if (Utilities.audioDevices.Count > 0 && !r.isRecording) {
+        if (Utilities.audioDevices.Count > 0 && r?.isRecording != true) {
             string dir = noteFolderPath + "Files/";
             // The file name is built from the short date with dots removed, plus hour, minute and
             // second without padding. For example, 9:05:07 becomes "957", so two recordings within
@@ -355,7 +355,7 @@ public partial class EditDrawing{
     }
     private void StopRecording() {
         // The clip is placed on the canvas only after StopRecording has finished writing the file.
-        if (Utilities.audioDevices.Count > 0 && r.isRecording) {
+        if (Utilities.audioDevices.Count > 0 && r?.isRecording == true) {
             r.StopRecording();
             ink.Children.Add(CreateElementFromFile(filePath));
         }

@@ -489,7 +489,8 @@ public partial class EditDrawing : Page
 
     private void UpdateCB_Link()
     {
-        // "None" always takes the first slot, before the note names.
+        // The list is filled afresh; "None" always takes the first slot, before the note names.
+        CB_ChooseLinkedNote.Items.Clear();
         CB_ChooseLinkedNote.Items.Add("None");
         CB_ChooseLinkedNote.SelectedIndex = 0;
         // Note names are listed in the same order as Utilities.listNotes.
@@ -627,11 +628,11 @@ public partial class EditDrawing : Page
         // file.
         if (TC_LinkS.SelectedIndex == 0)
         {
-            // Indices 0 and 1 are rejected as link targets.
-            if (CB_ChooseLinkedNote.SelectedIndex >= 2)
+            // Index 0 ("None") is rejected as a link target.
+            if (CB_ChooseLinkedNote.SelectedIndex >= 1)
             {
                 Console.WriteLine(Utilities.listNotes.Count + " Items in listNotes");
-                Console.WriteLine(CB_ChooseLinkedNote.SelectedIndex - 2 + " Index");
+                Console.WriteLine(CB_ChooseLinkedNote.SelectedIndex - 1 + " Index");
                 // A note cannot be linked to the name currently in TB_Name. That case shows an
                 // error instead.
                 if (CB_ChooseLinkedNote.Text != TB_Name.Text)
@@ -697,12 +698,13 @@ public partial class EditDrawing : Page
         icon.Tag = "icon";
         icon.Text = iconUC;
 
-        // This hidden block carries the link type as text, and the page index in its FontSize.
+        // This hidden block carries the link type as text, and the page index plus one in its
+        // FontSize (a FontSize must be above 0; no page chosen counts as page 0).
         TextBlock misc = new TextBlock();
         misc.Visibility = Visibility.Collapsed;
         misc.Tag = "type";
         misc.Text = type.ToString();
-        misc.FontSize = index;
+        misc.FontSize = Math.Max(index, 0) + 1;
 
         panel.Children.Add(textName);
         panel.Children.Add(icon);
