@@ -275,8 +275,9 @@ namespace RaltaRo
 				for (int i = 0; i < Utilities.pages.Count; i++)
 				{
 					LB_Pages.SelectedIndex = i;
+					CanvasGrid.UpdateLayout();
 					string path = DataHandler.path + @"/Notivity/App/Cache/" + Utilities.pages[i].Name + ".png";
-					RenderTargetBitmap rtb = new RenderTargetBitmap((int)CanvasGrid.ActualWidth, (int)CanvasGrid.ActualHeight, 192, 192, PixelFormats.Default);
+					RenderTargetBitmap rtb = new RenderTargetBitmap((int)CanvasGrid.ActualWidth * 2, (int)CanvasGrid.ActualHeight * 2, 192, 192, PixelFormats.Default);
 					rtb.Render(CanvasGrid);
 					PngBitmapEncoder png = new PngBitmapEncoder();
 					png.Frames.Add(BitmapFrame.Create(rtb));

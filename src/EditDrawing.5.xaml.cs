@@ -264,8 +264,8 @@ public partial class EditDrawing{
             if (Utilities.pages.Count > 1) {
                 var tempIndex = LB_Pages.SelectedIndex;
                 // Selection moves to page 0 before the removal. ChangePage then saves and leaves
-                // the doomed page while its entry still exists, and preIndex no longer points at
-                // the removed index.
+                // the doomed page while its entry still exists. preIndex is cleared after the
+                // removal, so page 0 is loaded afresh even when the doomed page was page 0.
                 LB_Pages.SelectedIndex = 0;
                 EditPage.Visibility = Visibility.Collapsed;
                 isEdit = false;
@@ -274,6 +274,7 @@ public partial class EditDrawing{
                 PageController.SavePages(Utilities.pages, noteFolderPath);
                 LB_Pages.ItemsSource = null;
                 LB_Pages.ItemsSource = Utilities.pages;
+                preIndex = -1;
                 LB_Pages.SelectedIndex = 0;
             } else {
                 new TellBox("You can't delete all Pages!", "Error")
