@@ -114,7 +114,7 @@ public partial class EditDrawing{
             CB_ChoosePage.Items.Clear();
             // Item 0 of the combo box is "None". Note entries start at index 1, so index 1 maps
             // to listNotes[0].
-            foreach (var file in PageController.LoadPages(DataHandler.path + "/Notivity/App/Notes/" + Utilities.listNotes[item.SelectedIndex-1].Name + "/")) {
+            foreach (var file in PageController.LoadPages(DataHandler.path + DataHandler.AppFolder + "Notes/" + Utilities.listNotes[item.SelectedIndex-1].Name + "/")) {
                 CB_ChoosePage.Items.Add(file.Name);
             }
             CB_ChoosePage.Visibility = Visibility.Visible;
