@@ -1,8 +1,22 @@
+using NAudio.Wave;
+
 namespace RaltaRo
 {
-    // SKELETON: to be filled by the services work.
+    /// <summary>
+    /// Lists the audio input devices.
+    /// </summary>
     public static class Audio
     {
-        public static void GetAudioInputDevices() { }
+        /// <summary>
+        /// Refills Utilities.audioDevices with the input devices' names, index = device number.
+        /// </summary>
+        public static void GetAudioInputDevices()
+        {
+            Utilities.audioDevices.Clear();
+            for (int i = 0; i < WaveIn.DeviceCount; i++)
+            {
+                Utilities.audioDevices.Add(WaveIn.GetCapabilities(i).ProductName);
+            }
+        }
     }
 }
