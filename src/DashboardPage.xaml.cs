@@ -1,11 +1,12 @@
-using System.Windows;
 using System.Windows.Controls;
 
 namespace RaltaRo
 {
-    // SKELETON: to be filled by the windows-and-pages work.
-    public partial class DashboardPage : Page
+    /// <summary>
+    /// The dashboard page: the main window checks the planner button when it shows; nothing opens
+    /// one yet.
+    /// </summary>
+    public class DashboardPage : Page
     {
-
     }
 }

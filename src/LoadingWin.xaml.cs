@@ -1,11 +1,15 @@
 using System.Windows;
-using System.Windows.Controls;
 
 namespace RaltaRo
 {
-    // SKELETON: to be filled by the windows-and-pages work.
+    /// <summary>
+    /// A small borderless window that the drawing page shows while its canvas loads.
+    /// </summary>
     public partial class LoadingWin : Window
     {
-
+        public LoadingWin()
+        {
+            InitializeComponent();
+        }
     }
 }

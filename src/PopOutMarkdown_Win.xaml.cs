@@ -1,11 +1,12 @@
 using System.Windows;
-using System.Windows.Controls;
 
 namespace RaltaRo
 {
-    // SKELETON: to be filled by the windows-and-pages work.
-    public partial class PopOutMarkdown_Win : Window
+    /// <summary>
+    /// A popped-out markdown window: the main window closes any that are open when another note
+    /// opens; nothing opens one yet.
+    /// </summary>
+    public class PopOutMarkdown_Win : Window
     {
-
     }
 }
