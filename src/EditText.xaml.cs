@@ -1,6 +1,6 @@
 using System.IO;
-using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using RaltaRo.Controller;
 using RaltaRo.ListContent;
 
@@ -20,12 +20,13 @@ namespace RaltaRo
             NotesContent note = Utilities.listNotes[Utilities.currentNotesIndex];
             // The page file that DataHandler.CreateNoteFolderFile made for the note's type.
             file = DataHandler.path + DataHandler.AppFolder + "Notes/" + note.Name + "/" + note.Type + ".md";
+            // The title EditDrawing sets, without its leading program name.
             MainWindow.UpdateTitle(note.NotePad + " / " + note.Name + " (" + note.Type.ToString() + ")");
             TB_Name.Text = note.Name;
             TB_Text.Text = File.ReadAllText(file);
         }
 
-        private void TB_Text_LostFocus(object sender, RoutedEventArgs e)
+        private void TB_Text_LostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
             File.WriteAllText(file, TB_Text.Text);
         }
