@@ -75,6 +75,9 @@ public partial class EditDrawing{
                                 }
 
                                 Utilities.listNotes[Utilities.currentNotesIndex].TypeIcon = "\uf5ae";
+                                // The pages are the linked note's, and the page shown now was saved above.
+                                noteFolderPath = DataHandler.path + DataHandler.AppFolder + "Notes/" + Utilities.listNotes[Utilities.currentNotesIndex].Name + "/";
+                                preIndex = -1;
                                 SetupPages();
                                 ReadConfig();
                                 NavigationService.GetNavigationService(this)?.Navigate(new Uri("EditDrawing.xaml",UriKind.RelativeOrAbsolute));

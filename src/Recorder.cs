@@ -36,7 +36,6 @@ namespace RaltaRo
 
         public void StartRecording()
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(filePath));
             writer = new WaveFileWriter(filePath, waveIn.WaveFormat);
             waveIn.StartRecording();
             isRecording = true;
