@@ -1,8 +1,25 @@
+using System.IO;
+
 namespace RaltaRo.Controller
 {
-    // SKELETON: to be filled by the data-layer work.
+    /// <summary>
+    /// File copies that report failure instead of throwing.
+    /// </summary>
     public static class FileManagement
     {
-        public static bool CopyFile(string source, string target) => false;
+        /// <summary>Copies source to target: true on success, false when the copy fails.</summary>
+        public static bool CopyFile(string source, string target)
+        {
+            try
+            {
+                File.Copy(source, target);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+                return false;
+            }
+        }
     }
 }
