@@ -42,9 +42,9 @@ public partial class EditDrawing{
                         }
                         if (index >= 0) {
                             Utilities.currentNotesIndex = index;
-                            // The page index to open is carried in the FontSize of the type
-                            // TextBlock, not in its text.
-                            Utilities.listNotes[Utilities.currentNotesIndex].PageIndex = (int)type.FontSize;
+                            // The page index to open is carried, plus one, in the FontSize of the
+                            // type TextBlock, not in its text.
+                            Utilities.listNotes[Utilities.currentNotesIndex].PageIndex = (int)type.FontSize - 1;
                             if (Utilities.listNotes[Utilities.currentNotesIndex].Type == NoteTypes.Tasks) {
                                 DataHandler.CreateNoteFolderFile(Utilities.listNotes[Utilities.currentNotesIndex].Name,
                                     Utilities.listNotes[Utilities.currentNotesIndex].Type);
@@ -105,16 +105,16 @@ public partial class EditDrawing{
 
     private void CB_ChooseLinkedNote_SelectionChanged(object sender, SelectionChangedEventArgs e) {
         var item = sender as ComboBox;
-        // With no note chosen (index below 2), there are no pages to pick, so the page chooser is
+        // With no note chosen (index below 1), there are no pages to pick, so the page chooser is
         // hidden.
-        if (item.SelectedIndex < 2) {
+        if (item.SelectedIndex < 1) {
             CB_ChoosePage.Visibility = Visibility.Collapsed;
         }
         else {
             CB_ChoosePage.Items.Clear();
-            // Items 0 and 1 of the combo box are not notes. Note entries start at index 2, so
-            // index 2 maps to listNotes[0].
-            foreach (var file in PageController.LoadPages(DataHandler.path + "/Notivity/App/Notes/" + Utilities.listNotes[item.SelectedIndex-2].Name + "/")) {
+            // Item 0 of the combo box is "None". Note entries start at index 1, so index 1 maps
+            // to listNotes[0].
+            foreach (var file in PageController.LoadPages(DataHandler.path + DataHandler.AppFolder + "Notes/" + Utilities.listNotes[item.SelectedIndex-1].Name + "/")) {
                 CB_ChoosePage.Items.Add(file.Name);
             }
             CB_ChoosePage.Visibility = Visibility.Visible;
@@ -148,6 +148,11 @@ public partial class EditDrawing{
         }
     }
     
+    //Add button new strength: the page's timer shows the NewStrength panel
+    private void AddStrength_Btn_Click(object sender, RoutedEventArgs e) {
+        Utilities.newStrength = true;
+    }
+
     //Close button new strength
     private void CloseStrength_Btn_Click(object sender, RoutedEventArgs e) {
         TB_Width.Text = string.Empty;
@@ -259,8 +264,8 @@ public partial class EditDrawing{
             if (Utilities.pages.Count > 1) {
                 var tempIndex = LB_Pages.SelectedIndex;
                 // Selection moves to page 0 before the removal. ChangePage then saves and leaves
-                // the doomed page while its entry still exists, and preIndex no longer points at
-                // the removed index.
+                // the doomed page while its entry still exists. preIndex is cleared after the
+                // removal, so page 0 is loaded afresh even when the doomed page was page 0.
                 LB_Pages.SelectedIndex = 0;
                 EditPage.Visibility = Visibility.Collapsed;
                 isEdit = false;
@@ -269,6 +274,7 @@ public partial class EditDrawing{
                 PageController.SavePages(Utilities.pages, noteFolderPath);
                 LB_Pages.ItemsSource = null;
                 LB_Pages.ItemsSource = Utilities.pages;
+                preIndex = -1;
                 LB_Pages.SelectedIndex = 0;
             } else {
                 new TellBox("You can't delete all Pages!", "Error")
@@ -332,7 +338,7 @@ public partial class EditDrawing{
     }
     private void StartRecording() {
         // A new recording starts only when a device exists and no recording is running.
-        if (Utilities.audioDevices.Count > 0 && !r.isRecording) {
+        if (Utilities.audioDevices.Count > 0 && r?.isRecording != true) {
             string dir = noteFolderPath + "Files/";
             // The file name is built from the short date with dots removed, plus hour, minute and
             // second without padding. For example, 9:05:07 becomes "957", so two recordings within
@@ -350,7 +356,7 @@ public partial class EditDrawing{
     }
     private void StopRecording() {
         // The clip is placed on the canvas only after StopRecording has finished writing the file.
-        if (Utilities.audioDevices.Count > 0 && r.isRecording) {
+        if (Utilities.audioDevices.Count > 0 && r?.isRecording == true) {
             r.StopRecording();
             ink.Children.Add(CreateElementFromFile(filePath));
         }
