@@ -189,7 +189,7 @@ namespace RaltaRo.Controller
                 Date = DateTime.Now,
                 DateString = DateTime.Now.ToShortDateString(),
                 Type = type,
-                NotePad = Utilities.currentNotesIndex >= 0 && Utilities.currentNotesIndex < Utilities.listNotes.Count ? Utilities.listNotes[Utilities.currentNotesIndex].NotePad : "",
+                NotePad = Utilities.listNotes[Utilities.currentNotesIndex].NotePad,
                 TypeIcon = icon
             });
             Save();

@@ -55,23 +55,16 @@ namespace RaltaRo.Controller
             return new PageData { Name = "Page1", Date = DateTime.Now, File = CreatePage("Page1", folder, true) };
         }
 
-        /// <summary>The page's file: the drawing page unless only a markdown page has the name.</summary>
-        private static string PageFile(string folder, string name)
-        {
-            return !File.Exists(folder + name + ".nts") && File.Exists(folder + name + ".md") ? folder + name + ".md" : folder + name + ".nts";
-        }
-
         public static string RenamePage(string oldName, string newName, string folder)
         {
-            string oldFile = PageFile(folder, oldName);
-            string newFile = folder + newName + Path.GetExtension(oldFile);
-            File.Move(oldFile, newFile);
+            string newFile = folder + newName + ".nts";
+            File.Move(folder + oldName + ".nts", newFile);
             return newFile;
         }
 
         public static void DeletePage(string folder, string name)
         {
-            File.Delete(PageFile(folder, name));
+            File.Delete(folder + name + ".nts");
         }
     }
 }
