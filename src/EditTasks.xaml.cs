@@ -1,8 +1,6 @@
 using System.IO;
 using System.Windows.Controls;
 using System.Windows.Input;
-using RaltaRo.Controller;
-using RaltaRo.ListContent;
 
 namespace RaltaRo
 {
@@ -17,13 +15,7 @@ namespace RaltaRo
         public EditTasks()
         {
             InitializeComponent();
-            NotesContent note = Utilities.listNotes[Utilities.currentNotesIndex];
-            // The page file that DataHandler.CreateNoteFolderFile made for the note's type.
-            file = DataHandler.path + DataHandler.AppFolder + "Notes/" + note.Name + "/" + note.Type + ".md";
-            // The title EditDrawing sets, without its leading program name.
-            MainWindow.UpdateTitle(note.NotePad + " / " + note.Name + " (" + note.Type.ToString() + ")");
-            TB_Name.Text = note.Name;
-            TB_Text.Text = File.ReadAllText(file);
+            file = EditText.Open(TB_Name, TB_Text);
         }
 
         private void TB_Text_LostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)

@@ -17,13 +17,22 @@ namespace RaltaRo
         public EditText()
         {
             InitializeComponent();
+            file = Open(TB_Name, TB_Text);
+        }
+
+        /// <summary>
+        /// Shows the open note's name and its one text page (also for EditTasks); returns the file.
+        /// </summary>
+        internal static string Open(TextBlock name, TextBox text)
+        {
             NotesContent note = Utilities.listNotes[Utilities.currentNotesIndex];
             // The page file that DataHandler.CreateNoteFolderFile made for the note's type.
-            file = DataHandler.path + DataHandler.AppFolder + "Notes/" + note.Name + "/" + note.Type + ".md";
+            string file = DataHandler.path + DataHandler.AppFolder + "Notes/" + note.Name + "/" + note.Type + ".md";
             // The title EditDrawing sets, without its leading program name.
             MainWindow.UpdateTitle(note.NotePad + " / " + note.Name + " (" + note.Type.ToString() + ")");
-            TB_Name.Text = note.Name;
-            TB_Text.Text = File.ReadAllText(file);
+            name.Text = note.Name;
+            text.Text = File.ReadAllText(file);
+            return file;
         }
 
         private void TB_Text_LostKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
