@@ -165,6 +165,12 @@ namespace RaltaRo
 
 		private void ink_LostFocus(object sender, RoutedEventArgs e)
 		{
+			// A page that was left may lose its focus late (e.g. the link button that opened a
+			// text note), after a text or task note emptied the pages: there is no page to save to.
+			if (preIndex >= Utilities.pages.Count)
+			{
+				return;
+			}
 			//Saving Stuff
 			SaveInkCanvas(Utilities.pages[preIndex].File);
 			DeleteEmptyRTB();

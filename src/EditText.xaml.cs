@@ -30,6 +30,9 @@ namespace RaltaRo
             string file = DataHandler.path + DataHandler.AppFolder + "Notes/" + note.Name + "/" + note.Type + ".md";
             // The title EditDrawing sets, without its leading program name.
             MainWindow.UpdateTitle(note.NotePad + " / " + note.Name + " (" + note.Type.ToString() + ")");
+            // The links and pages that a drawing page filled are not this note's.
+            Utilities.linksInThisNote.Clear();
+            Utilities.pages.Clear();
             name.Text = note.Name;
             text.Text = File.ReadAllText(file);
             return file;

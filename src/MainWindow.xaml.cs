@@ -38,6 +38,7 @@ namespace RaltaRo
         private bool wPressed = false;
         private bool pPressed = false;
         private bool sPressed = false;
+        private bool iPressed = false;
 
         // Prevent the app from overlaying the taskbar when maximized
 
@@ -979,7 +980,7 @@ namespace RaltaRo
 
         private void LastNotes(int index)
         {
-            if (index >= 0)
+            if (index >= 0 && index < Utilities.listNotes.Count)
             {
                 // The newest entry goes first and the list is trimmed from the end.
                 Utilities.recentlyOpened.Insert(0, new LinkSidebarContext
@@ -1101,7 +1102,7 @@ namespace RaltaRo
                 }
 
                 // When the open note changes, the previously open note is added to the recent
-                // list. LastNotes ignores -1.
+                // list. LastNotes ignores -1 and an index no longer in the list.
                 if (Utilities.currentNotesIndex != noteIndex)
                 {
                     LastNotes(noteIndex);
@@ -1134,6 +1135,10 @@ namespace RaltaRo
             else if (Keyboard.IsKeyUp(Key.S) && sPressed == true)
             {
                 sPressed = false;
+            }
+            else if (Keyboard.IsKeyUp(Key.I) && iPressed == true)
+            {
+                iPressed = false;
             }
 
             #endregion CheckForKeysUp
@@ -1170,16 +1175,18 @@ namespace RaltaRo
                 NotesInPad_Btn.IsChecked = true;
                 wPressed = true;
             }
-            // The visible New-note button stands for an open note, which the dialog title needs
-            // for its workspace name.
-            if (Keyboard.IsKeyDown(Key.LeftCtrl) && !Keyboard.IsKeyDown(Key.LeftShift) && !Keyboard.IsKeyDown(Key.LWin) && !Keyboard.IsKeyDown(Key.LeftAlt) && Keyboard.IsKeyDown(Key.N) && NewNoteinWS_Btn.Visibility == Visibility.Visible)
+            // New note and import need an open note: the dialog title and the import take its
+            // workspace name.
+            if (Keyboard.IsKeyDown(Key.LeftCtrl) && !Keyboard.IsKeyDown(Key.LeftShift) && !Keyboard.IsKeyDown(Key.LWin) && !Keyboard.IsKeyDown(Key.LeftAlt) && Keyboard.IsKeyDown(Key.N) && NewNoteinWS_Btn.Visibility == Visibility.Visible && Utilities.currentNotesIndex >= 0)
             {
                 AddNoteWindow.Visibility = Visibility.Visible;
                 Utilities.isDialogOpen = true;
                 TB_DialogTitle.Text = "Add note to " + Utilities.listNotes[Utilities.currentNotesIndex].NotePad;
             }
-            if (Keyboard.IsKeyDown(Key.LeftCtrl) && Keyboard.IsKeyDown(Key.LeftShift) && !Keyboard.IsKeyDown(Key.LWin) && !Keyboard.IsKeyDown(Key.LeftAlt) && Keyboard.IsKeyDown(Key.I) && import_btn.Visibility == Visibility.Visible)
+            if (Keyboard.IsKeyDown(Key.LeftCtrl) && Keyboard.IsKeyDown(Key.LeftShift) && !Keyboard.IsKeyDown(Key.LWin) && !Keyboard.IsKeyDown(Key.LeftAlt) && Keyboard.IsKeyDown(Key.I) && import_btn.Visibility == Visibility.Visible && Utilities.currentNotesIndex >= 0 && iPressed == false)
             {
+                // Set before the import's modal dialogs, during which this timer goes on ticking.
+                iPressed = true;
                 Import();
             }
             if (Keyboard.IsKeyDown(Key.LeftCtrl) && Keyboard.IsKeyDown(Key.LeftShift) && !Keyboard.IsKeyDown(Key.LWin) && !Keyboard.IsKeyDown(Key.LeftAlt) && Keyboard.IsKeyDown(Key.H) && hPressed == false)
@@ -1515,6 +1522,8 @@ namespace RaltaRo
 
         private void TitleSearchBar_GotFocus(object sender, RoutedEventArgs e)
         {
+            // The entries hold list indices, which new and deleted notes shift.
+            TitleSearchBar_TextChanged(sender, null);
             if (Utilities.IsMenuDropAlignmentOff == "0")
             {
                 SearchResults_PopUp.HorizontalOffset = 0;
@@ -2026,6 +2035,7 @@ namespace RaltaRo
                     }
 
                     Utilities.listNotePads[index].Image = TB_WSImage.Text.Trim();
+                    DataHandler.Save();
                     try
                     {
                         WS_Image.Source = new BitmapImage(new Uri(Utilities.listNotePads[index].Image));
@@ -2167,9 +2177,10 @@ namespace RaltaRo
 
         private void LB_opened_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (LB_opened.SelectedIndex >= 0)
+            // The entry is found by its name, as new and deleted notes shift the indices.
+            if (LB_opened.SelectedIndex >= 0 && NoteManagement.GetNoteIndex(Utilities.recentlyOpened[LB_opened.SelectedIndex].Path) >= 0)
             {
-                Utilities.currentNotesIndex = Utilities.recentlyOpened[LB_opened.SelectedIndex].Index;
+                Utilities.currentNotesIndex = NoteManagement.GetNoteIndex(Utilities.recentlyOpened[LB_opened.SelectedIndex].Path);
 
                 NoteTypes type = Utilities.listNotes[Utilities.currentNotesIndex].Type;
                 if (type == NoteTypes.Tasks)
