@@ -369,7 +369,7 @@ namespace RaltaRo
 		{
 			#region Src-Copy
 
-			string temppath = noteFolderPath + @"Files/media" + DateTime.Now.ToShortDateString().Replace(".", "") + DateTime.Now.Hour + DateTime.Now.Minute + DateTime.Now.Second + DateTime.Now.Millisecond + DateTime.Now.Microsecond + DateTime.Now.Nanosecond + Path.GetExtension(filePath);
+			string temppath = noteFolderPath + @"Files/media" + DateTime.Now.ToShortDateString().Replace(".", "").Replace("/", "") + DateTime.Now.Hour + DateTime.Now.Minute + DateTime.Now.Second + DateTime.Now.Millisecond + DateTime.Now.Microsecond + DateTime.Now.Nanosecond + Path.GetExtension(filePath);
 			if (FileManagement.CopyFile(filePath, temppath))
 			{
 				filePath = temppath;

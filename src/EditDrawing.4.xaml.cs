@@ -46,15 +46,13 @@ namespace RaltaRo
                 iTimer--;
 
                 // A page request is honoured only while this page is shown and the index is in
-                // range. Otherwise it is cleared to -1, so a request made while another page is
-                // current is dropped, not replayed later.
-                if (Utilities.goToPageIndex >= 0 && Utilities.goToPageIndex < Utilities.pages.Count && Utilities.currentPage is EditDrawing)
+                // range, and is then used up. Otherwise it is cleared to -1, so a request made
+                // while another page is current is dropped, not replayed later.
+                if (Utilities.goToPageIndex >= 0 && Utilities.goToPageIndex < Utilities.pages.Count && Utilities.currentPage == this)
                 {
-                    if (indexP != Utilities.goToPageIndex)
-                    {
-                        indexP = Utilities.goToPageIndex;
-                        ChangePage(indexP);
-                    }
+                    indexP = Utilities.goToPageIndex;
+                    ChangePage(indexP);
+                    Utilities.goToPageIndex = -1;
                 }
                 else
                 {
@@ -80,7 +78,7 @@ namespace RaltaRo
                 Autosave();
                 // The timer outlives the page. It stops only after this page is left and at least
                 // 501 ticks have passed, and it keeps autosaving until then.
-                if (!(Utilities.currentPage is EditDrawing) && iTimer <= 0)
+                if (Utilities.currentPage != this && iTimer <= 0)
                 {
                     timer.Stop();
                 }

@@ -343,10 +343,10 @@ public partial class EditDrawing{
         // A new recording starts only when a device exists and no recording is running.
         if (Utilities.audioDevices.Count > 0 && r?.isRecording != true) {
             string dir = noteFolderPath + "Files/";
-            // The file name is built from the short date with dots removed, plus hour, minute and
-            // second without padding. For example, 9:05:07 becomes "957", so two recordings within
-            // the same second share a name.
-            string name = $"voice_{DateTime.Now.ToShortDateString().Replace(".", "")}_{DateTime.Now.Hour}{DateTime.Now.Minute}{DateTime.Now.Second}.wav";
+            // The file name is built from the short date with dots and slashes removed, plus hour,
+            // minute and second without padding. For example, 9:05:07 becomes "957", so two
+            // recordings within the same second share a name.
+            string name = $"voice_{DateTime.Now.ToShortDateString().Replace(".", "").Replace("/", "")}_{DateTime.Now.Hour}{DateTime.Now.Minute}{DateTime.Now.Second}.wav";
             filePath = Path.Combine(dir, name);
             r = new Recorder(Properties.Settings.Default.SoundInputDeviceID, dir, name);
             r.StartRecording();

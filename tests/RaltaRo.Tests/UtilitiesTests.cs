@@ -15,7 +15,8 @@ namespace RaltaRo.Tests
             Assert.Equal("Note2", Utilities.CheckName());
 
             Utilities.listNotes.Add(new NotesContent { Name = "Note2" });
-            Assert.Equal("Note4", Utilities.CheckName());
+            Utilities.listNotes.Add(new NotesContent { Name = "Note1-Note4" });
+            Assert.Equal("Note5", Utilities.CheckName());
         }
     }
 }
