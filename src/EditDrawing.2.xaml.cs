@@ -302,8 +302,8 @@ namespace RaltaRo
 				for(int i = 0; i < drawPDFExportModels.Count; i++)
 				{
 					pdf.Pages.Add(new PdfPage() { Width = drawPDFExportModels[i].Width, Height = drawPDFExportModels[i].Height });
-					XGraphics xGraphics = XGraphics.FromPdfPage(pdf.Pages[i]);
-					XImage xImage = XImage.FromFile(drawPDFExportModels[i].filePath);
+					using XGraphics xGraphics = XGraphics.FromPdfPage(pdf.Pages[i]);
+					using XImage xImage = XImage.FromFile(drawPDFExportModels[i].filePath);
 					xGraphics.DrawImage(xImage, 0, 0, drawPDFExportModels[i].Width, drawPDFExportModels[i].Height);
 				}
 
@@ -332,8 +332,8 @@ namespace RaltaRo
 		private void inkCanvas_Drop(object sender, DragEventArgs e)
 		{
 			string[] drags = (string[])e.Data.GetData(DataFormats.FileDrop); //String Array der Dateipfade holen
-			if (drags.Length >= 1)
-			{ //Sollte immer stimmen, ist vom Drag_Enter sichergestellt. Aber irgendwie muss die Hauptschleife starten
+			if (drags?.Length >= 1)
+			{ //Null, wenn keine Dateien gezogen werden (z. B. Text); dann wird nichts eingefügt
 				foreach (string file in drags)
 				{ //nochmal jede einzelne Datei prüfen
 					UIElement tempElement = CreateElementFromFile(file);
@@ -460,7 +460,8 @@ namespace RaltaRo
 
 			Button button = new Button();
 
-			foreach (UIElement element in ink.GetSelectedElements())
+			// The finished media's own grid holds the button to reset.
+			foreach (UIElement element in new[] { (UIElement)media.Parent })
 			{
 				if (element is Grid)
 				{
@@ -489,7 +490,8 @@ namespace RaltaRo
 			Button button = new Button();
 			MediaElement media = new MediaElement();
 
-			foreach (UIElement element in ink.GetSelectedElements())
+			// A grid's own button acts on its grid; the media bar's button on the selected media.
+			foreach (UIElement element in (sender as Button).Parent is Grid ? new[] { (UIElement)(sender as Button).Parent } : ink.GetSelectedElements().ToArray())
 			{
 				if (element is Grid)
 				{

@@ -186,9 +186,10 @@ namespace RaltaRo
         {
             popup1.IsOpen = false;
             shapeType = "Rectangle";
-            // The current editing mode is kept so mouse-up can restore it. Setting None stops
-            // inking, so the mouse handlers can draw the shape.
-            icem = ink.EditingMode;
+            // The current editing mode is kept so mouse-up can restore it; a shape button clicked
+            // before the shape is drawn keeps the mode saved first. Setting None stops inking, so
+            // the mouse handlers can draw the shape.
+            icem = allowShapes && ink.EditingMode == InkCanvasEditingMode.None ? icem : ink.EditingMode;
             ink.EditingMode = InkCanvasEditingMode.None;
             allowShapes = true;
 
@@ -198,7 +199,7 @@ namespace RaltaRo
         {
             popup1.IsOpen = false;
             shapeType = "Ellipse";
-            icem = ink.EditingMode;
+            icem = allowShapes && ink.EditingMode == InkCanvasEditingMode.None ? icem : ink.EditingMode;
             ink.EditingMode = InkCanvasEditingMode.None;
             allowShapes = true;
 
@@ -208,7 +209,7 @@ namespace RaltaRo
         {
             popup1.IsOpen = false;
             shapeType = "Line";
-            icem = ink.EditingMode;
+            icem = allowShapes && ink.EditingMode == InkCanvasEditingMode.None ? icem : ink.EditingMode;
             ink.EditingMode = InkCanvasEditingMode.None;
             allowShapes = true;
         }

@@ -95,10 +95,15 @@ public partial class EditDrawing{
                         }
                     }
                 } else {
-                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo {
-                        FileName = nameText.Text,
-                        UseShellExecute = true
-                    });
+                    try {
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo {
+                            FileName = nameText.Text,
+                            UseShellExecute = true
+                        });
+                    }catch (Exception e) {
+                        new TellBox(e.Message ?? "", "Error")
+                            .ShowDialog();
+                    }
                 }
             }
         }
@@ -504,9 +509,9 @@ public partial class EditDrawing{
             // pushes the opposite entry onto redo.
             if (undo[^1].IsRemove) {
                 if (undo[^1].Type == UndoRedoType.Element) {
-                    // Relies on the stored Index. AddRedoUndo records Children.Count-1, which is
-                    // only right while the element is still at the end of the children.
-                    ink.Children.RemoveAt(undo[^1].Index);
+                    // An addition entry holds the element that was added, so that element is
+                    // removed wherever it now stands.
+                    ink.Children.Remove(undo[^1].UIElement);
                     redo.Add(new UndoRedoContext() {
                         IsRemove = false,
                         Type = UndoRedoType.Element,
@@ -533,7 +538,7 @@ public partial class EditDrawing{
                     redo.Add(new UndoRedoContext() {
                         IsRemove = true,
                         Type = UndoRedoType.Element,
-                        UIElement = CloneElement(undo[^1].UIElement),
+                        UIElement = ink.Children[ink.Children.Count - 1],
                         Index = ink.Children.Count - 1
                     });
                     undo.RemoveAt(undo.Count - 1);
@@ -558,7 +563,7 @@ public partial class EditDrawing{
                 if (redo[^1].Type == UndoRedoType.Element) {
                     // Mirrors the undo path. Redo entries are built by undo with the opposite
                     // IsRemove flag, so replaying them restores the state before the undo.
-                    ink.Children.RemoveAt(redo[^1].Index);
+                    ink.Children.Remove(redo[^1].UIElement);
                     undo.Add(new UndoRedoContext() {
                         IsRemove = false,
                         Type = UndoRedoType.Element,
@@ -582,7 +587,7 @@ public partial class EditDrawing{
                     undo.Add(new UndoRedoContext() {
                         IsRemove = true,
                         Type = UndoRedoType.Element,
-                        UIElement = CloneElement(redo[^1].UIElement),
+                        UIElement = ink.Children[ink.Children.Count - 1],
                         Index = ink.Children.Count - 1
                     });
                     redo.RemoveAt(redo.Count - 1);
@@ -638,7 +643,7 @@ public partial class EditDrawing{
     private void AddRedoUndo(UIElement element) {
         undo.Add(new UndoRedoContext() {
             IsRemove = true,
-            UIElement = CloneElement(element),
+            UIElement = element,
             Type = UndoRedoType.Element,
             Index = ink.Children.Count - 1
         });
@@ -693,12 +698,13 @@ public partial class EditDrawing{
 
     //Pastes element into canvas
     private void btnPaste1_Click(object sender, RoutedEventArgs e) {
+        var selectedBefore = ink.GetSelectedStrokes();
         PasteUIElement();
-        // Strokes selected after the paste are also recorded as additions, so undo can remove
-        // them.
+        // Strokes that the paste newly selected are also recorded as additions, so undo can
+        // remove them; strokes selected before it were not pasted.
         if (ink.GetSelectedStrokes().Count > 0) {
             foreach (Stroke stroke in ink.GetSelectedStrokes()) {
-                AddRedoUndo(stroke);
+                if (!selectedBefore.Contains(stroke)) AddRedoUndo(stroke);
             }
         }
     }

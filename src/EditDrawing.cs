@@ -241,9 +241,9 @@ public partial class EditDrawing : Page
                     }
                 }
             }
-            // The slider works in seconds. Its maximum is the media length and its value is the
-            // current position.
-            MediaProgress.Maximum = Media.NaturalDuration.TimeSpan.TotalSeconds;
+            // The slider works in seconds. Its maximum is the media length (0 while none is
+            // known) and its value is the current position.
+            MediaProgress.Maximum = Media.NaturalDuration.HasTimeSpan ? Media.NaturalDuration.TimeSpan.TotalSeconds : 0;
             MediaProgress.Value = Media.Position.TotalSeconds;
             // MediaElement.Volume runs from 0 to 1 and the slider from 0 to 100, so 0.4 shows as
             // 40.
@@ -649,7 +649,7 @@ public partial class EditDrawing : Page
         else if (TC_LinkS.SelectedIndex == 1)
         {
 
-            if (TB_WebLink.Text.Contains("http://") || TB_WebLink.Text.Contains("https://"))
+            if (TB_WebLink.Text.StartsWith("http://") || TB_WebLink.Text.StartsWith("https://"))
             {
                 AddLinktoCanvas(TB_WebLink.Text, "\uf1eb", NoteTypes.Website, 0);
                 SetupLink.Visibility = Visibility.Collapsed;

@@ -131,13 +131,13 @@ namespace RaltaRo
             da.Width = strengths[CB_StrokeThickness.SelectedIndex].Width;
             Pen();
             SetupPages();
-            // These values replace whatever the colour and thickness selections above put into da.
-            // So the pen starts black at 5 × 5 even though the lists show entry 12 and entry 0.
-            da.Color = Colors.Black;
+            // The pen starts with the colour and thickness that the lists show (black when the
+            // colour list has no entry 12).
+            da.Color = LB_Colors.SelectedIndex >= 0 ? colors[LB_Colors.SelectedIndex].Color : Colors.Black;
             da.IgnorePressure = false;
             da.IsHighlighter = false;
-            da.Width = 5.0;
-            da.Height = 5.0;
+            da.Width = strengths[CB_StrokeThickness.SelectedIndex].Width;
+            da.Height = strengths[CB_StrokeThickness.SelectedIndex].Height;
             // The canvas is handed this same da instance. The checkbox, colour and thickness
             // handlers below change da in place and never call this again, so they only take
             // effect if the canvas keeps this instance.
@@ -305,11 +305,11 @@ namespace RaltaRo
                 }
                 else
                 {
-                    TB_Name.Text = Utilities.listNotes[(int)Utilities.currentNotesIndex].Name;
                     if (obj.Name == "TB_Name" && obj.Text != Utilities.listNotes[(int)Utilities.currentNotesIndex].Name)
                     {
                         new TellBox("This name is already taken", "Error").ShowDialog();
                     }
+                    TB_Name.Text = Utilities.listNotes[(int)Utilities.currentNotesIndex].Name;
                 }
             }
             else
@@ -507,8 +507,9 @@ namespace RaltaRo
             }
             catch (Exception ex)
             {
-                // Failures are only written to the console, and the method returns normally.
+                // A failed save is shown, so the drawing is not taken for saved.
                 Console.WriteLine(ex.Message);
+                new TellBox(ex.Message, "Error").ShowDialog();
             }
         }
     }
