@@ -686,7 +686,7 @@ namespace RaltaRo
 
         public static void UpdateTitle(string title)
         {
-            Application.Current.Resources["WindowTitle"] = string.Format(title);
+            Application.Current.Resources["WindowTitle"] = title;
         }
 
         #region Button-Events
@@ -994,7 +994,7 @@ namespace RaltaRo
 
                 if (Utilities.recentlyOpened.Count > 5)
                 {
-                    Utilities.recentlyOpened.RemoveRange(6, Utilities.recentlyOpened.Count - 6);
+                    Utilities.recentlyOpened.RemoveRange(5, Utilities.recentlyOpened.Count - 5);
                 }
             }
         }
@@ -1729,7 +1729,7 @@ namespace RaltaRo
         {
             // Autostart uses the per-user Run key. A value is written or deleted only when its
             // presence differs from the choice.
-            RegistryKey rk = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run", true);
+            using RegistryKey rk = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run", true);
 
             if (CB_AutoStart.SelectedIndex == 0)
             {
@@ -1846,7 +1846,9 @@ namespace RaltaRo
 
         private void NotepadName_TB_TextChanged(object sender, TextChangedEventArgs e)
         {
-            if (Utilities.currentNotesIndex >= 0 && !string.IsNullOrEmpty(NotepadName_TB.Text.Trim()))
+            // Only the user's typing renames, and only a workspace the note is in; the timer's
+            // text and the placeholder of a note without one rename nothing.
+            if (Utilities.currentNotesIndex >= 0 && !string.IsNullOrEmpty(NotepadName_TB.Text.Trim()) && NotepadName_TB.IsFocused && !string.IsNullOrEmpty(Utilities.listNotes[Utilities.currentNotesIndex].NotePad))
             {
                 TextBox tb = sender as TextBox;
                 bool hit = true;
@@ -2116,7 +2118,7 @@ namespace RaltaRo
                         _ = new TellBox(ex.Message ?? "", "Error").ShowDialog();
                     }
                 }
-                else if (type == NoteTypes.Draw)
+                else if (type == NoteTypes.Draw && GetNoteIndex(Utilities.linksInThisNote[LB_LinkIn.SelectedIndex].Path) >= 0)
                 {
                     Utilities.currentNotesIndex = GetNoteIndex(Utilities.linksInThisNote[LB_LinkIn.SelectedIndex].Path);
                     DataHandler.CreateNoteFolderFile(Utilities.listNotes[Utilities.currentNotesIndex].Name, NoteTypes.Draw);
@@ -2129,7 +2131,7 @@ namespace RaltaRo
                         }
                     }
                 }
-                else if (type == NoteTypes.Text)
+                else if (type == NoteTypes.Text && GetNoteIndex(Utilities.linksInThisNote[LB_LinkIn.SelectedIndex].Path) >= 0)
                 {
                     Utilities.currentNotesIndex = GetNoteIndex(Utilities.linksInThisNote[LB_LinkIn.SelectedIndex].Path);
                     DataHandler.CreateNoteFolderFile(Utilities.listNotes[Utilities.currentNotesIndex].Name, NoteTypes.Text);
@@ -2142,7 +2144,7 @@ namespace RaltaRo
                         }
                     }
                 }
-                else if (type == NoteTypes.Tasks)
+                else if (type == NoteTypes.Tasks && GetNoteIndex(Utilities.linksInThisNote[LB_LinkIn.SelectedIndex].Path) >= 0)
                 {
                     Utilities.currentNotesIndex = GetNoteIndex(Utilities.linksInThisNote[LB_LinkIn.SelectedIndex].Path);
                     DataHandler.CreateNoteFolderFile(Utilities.listNotes[Utilities.currentNotesIndex].Name, NoteTypes.Tasks);
