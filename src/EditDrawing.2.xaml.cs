@@ -223,6 +223,7 @@ namespace RaltaRo
 			if ((bool)fileDialog.ShowDialog())
 			{
 				UIElement temp = CreateElementFromFile(fileDialog.FileName);
+				if (temp == null) return; // "All files" may pick a type that gives no element
 				ink.Children.Add(temp);
 				AddRedoUndo(temp);
 			}
@@ -235,6 +236,7 @@ namespace RaltaRo
 			if ((bool)fileDialog.ShowDialog())
 			{
 				UIElement temp = CreateElementFromFile(fileDialog.FileName);
+				if (temp == null) return; // "All files" may pick a type that gives no element
 				ink.Children.Add(temp);
 				AddRedoUndo(temp);
 			}
@@ -247,6 +249,7 @@ namespace RaltaRo
 			if ((bool)fileDialog.ShowDialog())
 			{
 				UIElement temp = CreateElementFromFile(fileDialog.FileName);
+				if (temp == null) return; // "All files" may pick a type that gives no element
 				ink.Children.Add(temp);
 				AddRedoUndo(temp);
 			}

@@ -258,6 +258,9 @@ public partial class EditDrawing{
             }
             preIndex = index;
             LoadInkCanvas(Utilities.pages[index].File);
+            // Undo and redo steps belong to the page they were taken on.
+            undo.Clear();
+            redo.Clear();
             LB_Pages.SelectedIndex = index;
             Utilities.listNotes[Utilities.currentNotesIndex].PageIndex = index;
             ReadConfig();

@@ -219,6 +219,9 @@ namespace RaltaRo
             min_btn.Click += (s, e) => { WindowStyle = WindowStyle.SingleBorderWindow; WindowState = WindowState.Minimized; };
             max_btn.Click += ToggleMaximize;
             close_btn.Click += (s, e) => { WindowStyle = WindowStyle.SingleBorderWindow; Close(); };
+            // Any close (Alt+F4, taskbar) moves focus off the open note as the close button does,
+            // so its LostFocus saves it.
+            Closing += (s, e) => FocusManager.SetFocusedElement(this, close_btn);
 
             // On the first run the default data path is stored. On later runs the stored path
             // replaces DataHandler.path, which must happen before Create and Load below.
@@ -1069,7 +1072,8 @@ namespace RaltaRo
             {
                 #region API-Keys
 
-                if (Utilities.ApplicationIsActivated())
+                // Shortcuts wait while a dialog is open; they would change the note it works on.
+                if (Utilities.ApplicationIsActivated() && !Utilities.isDialogOpen)
                 {
                     Keys();
                 }
