@@ -462,8 +462,8 @@ namespace RaltaRo
 
                 if (Utilities.Version == "v0.9.0")
                 {
-                    var window = (new TellBox("Would you like to import your old notes? If so, make sure your notes are backed up in case something goes wrong with the import!\nRestart required!", "Update to v0.9.0", Visibility.Visible, 0)).ShowDialog();
-                    if (window == true)
+                    var confirmed = (new TellBox("Would you like to import your old notes? If so, make sure your notes are backed up in case something goes wrong with the import!\nRestart required!", "Update to v0.9.0", Visibility.Visible, 0)).ShowDialog();
+                    if (confirmed == true)
                     {
                         string pathOld = @"C:\Users\" + Environment.UserName + @"\Documents\BELTAZO-NoTas";
                         string pathNew = @"C:\Users\" + Environment.UserName + @"\Documents\Notivity";
@@ -485,8 +485,7 @@ namespace RaltaRo
             // start.
             RaltaRo.Properties.Settings.Default.Save();
 
-            ChangeLogWin w = new ();
-            w.Show();
+            new ChangeLogWin().Show();
         }
 
         private async void CheckForUpdate()
@@ -501,8 +500,7 @@ namespace RaltaRo
             {
                 if (CheckifVersionHigher(0))
                 {
-                    UpdaterWin w = new(0);
-                    w.Show();
+                    new UpdaterWin(0).Show();
                     await Console.Out.WriteLineAsync("Version != serverVersion");
                 }
             }
@@ -510,8 +508,7 @@ namespace RaltaRo
             {
                 if (CheckifVersionHigher(1))
                 {
-                    UpdaterWin w = new(1);
-                    w.Show();
+                    new UpdaterWin(1).Show();
                     await Console.Out.WriteLineAsync("Version != serverVersion");
                 }
             }
@@ -519,8 +516,7 @@ namespace RaltaRo
             {
                 if (CheckifVersionHigher(2))
                 {
-                    UpdaterWin w = new(2);
-                    w.Show();
+                    new UpdaterWin(2).Show();
                     await Console.Out.WriteLineAsync("Version != ServerDevVersion");
                 }
             }
@@ -811,9 +807,9 @@ namespace RaltaRo
                 // timer does not overwrite the user's typing.
                 if (Utilities.currentNotesIndex >= 0 && !NotepadName_TB.IsFocused)
                 {
-                    int iN = 0;
+                    int padIndex = 0;
                     NotepadList.Clear();
-                    string s = Utilities.listNotes[Utilities.currentNotesIndex].NotePad;
+                    string notePad = Utilities.listNotes[Utilities.currentNotesIndex].NotePad;
 
                     NotepadName_TB.IsReadOnly = false;
                     NewNoteinWS_Btn.Visibility = Visibility.Visible;
@@ -823,18 +819,18 @@ namespace RaltaRo
                     DeleteWorkspace_Btn.Visibility = Visibility.Visible;
                     WS_Image.Visibility = Visibility.Visible;
 
-                    if (!string.IsNullOrEmpty(s))
+                    if (!string.IsNullOrEmpty(notePad))
                     {
                         // The image is reloaded only when the workspace differs from the displayed
-                        // name. If no workspace matches, iN stays 0 and the first workspace's
+                        // name. If no workspace matches, padIndex stays 0 and the first workspace's
                         // image is used.
-                        if (s != NotepadName_TB.Text)
+                        if (notePad != NotepadName_TB.Text)
                         {
                             for (int i = 0; i < Utilities.listNotePads.Count; i++)
                             {
-                                if (Utilities.listNotePads[i].Name == s)
+                                if (Utilities.listNotePads[i].Name == notePad)
                                 {
-                                    iN = i;
+                                    padIndex = i;
                                     break;
                                 }
                             }
@@ -843,7 +839,7 @@ namespace RaltaRo
                             {
                                 // A missing or invalid image path leaves an empty image instead of
                                 // throwing.
-                                WS_Image.Source = new BitmapImage(new Uri(Utilities.listNotePads[iN].Image));
+                                WS_Image.Source = new BitmapImage(new Uri(Utilities.listNotePads[padIndex].Image));
                             }
                             catch (Exception e)
                             {
@@ -852,7 +848,7 @@ namespace RaltaRo
                             }
                         }
 
-                        NotepadName_TB.Text = s;
+                        NotepadName_TB.Text = notePad;
                     }
                     else
                     {
@@ -884,7 +880,7 @@ namespace RaltaRo
 
                         // Notes whose NotePad equals the current note's value are listed; an empty
                         // value groups the notes that have no workspace.
-                        if (Utilities.listNotes[i].NotePad == s)
+                        if (Utilities.listNotes[i].NotePad == notePad)
                         {
                             NotepadList.Add(new SearchbarContent
                             {
@@ -1006,13 +1002,13 @@ namespace RaltaRo
         {
             if (Utilities.currentNotesIndex >= 0 && Utilities.currentNotesIndex < Utilities.listNotes.Count)
             {
-                string s = Utilities.listNotes[Utilities.currentNotesIndex].NotePad;
+                string notePad = Utilities.listNotes[Utilities.currentNotesIndex].NotePad;
 
                 // The workspace timestamp and save run once per switch of workspace, not on every
                 // 200 ms tick.
-                if (workspace != s)
+                if (workspace != notePad)
                 {
-                    this.workspace = s;
+                    this.workspace = notePad;
 
                     for (int i = 0; i < Utilities.listNotePads.Count; i++)
                     {
@@ -1431,11 +1427,11 @@ namespace RaltaRo
 
                     // Pop-out markdown windows belong to the previous note and are closed when
                     // another note opens.
-                    foreach (Window w2 in Application.Current.Windows)
+                    foreach (Window window in Application.Current.Windows)
                     {
-                        if (w2.GetType() == typeof(PopOutMarkdown_Win))
+                        if (window.GetType() == typeof(PopOutMarkdown_Win))
                         {
-                            (w2 as PopOutMarkdown_Win).Close();
+                            window.Close();
                         }
                     }
                 }
@@ -1811,11 +1807,11 @@ namespace RaltaRo
                         MainFrame.Content = new EditDrawing();
                     }
 
-                    foreach (Window w2 in Application.Current.Windows)
+                    foreach (Window window in Application.Current.Windows)
                     {
-                        if (w2.GetType() == typeof(PopOutMarkdown_Win))
+                        if (window.GetType() == typeof(PopOutMarkdown_Win))
                         {
-                            (w2 as PopOutMarkdown_Win).Close();
+                            window.Close();
                         }
                     }
                 }
@@ -1834,8 +1830,7 @@ namespace RaltaRo
             _ = new TellBox("Make sure you select a note folder! \r\nModified files can break during import, so also make sure that the folder is complete.", "Warning").ShowDialog();
             VistaFolderBrowserDialog dlg = new();
             dlg.ShowNewFolderButton = true;
-            var window = dlg.ShowDialog();
-            if (window == true)
+            if (dlg.ShowDialog() == true)
             {
                 DataHandler.Import(dlg.SelectedPath);
             }
@@ -1855,39 +1850,39 @@ namespace RaltaRo
             if (Utilities.currentNotesIndex >= 0 && !string.IsNullOrEmpty(NotepadName_TB.Text.Trim()) && NotepadName_TB.IsFocused && !string.IsNullOrEmpty(Utilities.listNotes[Utilities.currentNotesIndex].NotePad))
             {
                 TextBox tb = sender as TextBox;
-                bool hit = true;
+                bool nameIsFree = true;
 
-                // hit stays true only when the typed name is not used by any workspace.
+                // nameIsFree stays true only when the typed name is not used by any workspace.
                 foreach (NB_Content item in Utilities.listNotePads)
                 {
                     if (item.Name == tb.Text.Trim())
                     {
-                        hit = false;
+                        nameIsFree = false;
                         break;
                     }
                 }
 
-                string s = Utilities.listNotes[Utilities.currentNotesIndex].NotePad;
+                string oldNotePad = Utilities.listNotes[Utilities.currentNotesIndex].NotePad;
 
-                int iN = 0;
+                int padIndex = 0;
                 for (int i = 0; i < Utilities.listNotePads.Count; i++)
                 {
-                    if (s == Utilities.listNotePads[i].Name)
+                    if (oldNotePad == Utilities.listNotePads[i].Name)
                     {
-                        iN = i;
+                        padIndex = i;
                         break;
                     }
                 }
 
                 // Renaming updates the workspace and every note that pointed to the old name, then
                 // saves on each keystroke.
-                if (hit)
+                if (nameIsFree)
                 {
-                    Utilities.listNotePads[iN].Name = tb.Text;
+                    Utilities.listNotePads[padIndex].Name = tb.Text;
 
                     foreach (NotesContent item in Utilities.listNotes)
                     {
-                        if (item.NotePad == s)
+                        if (item.NotePad == oldNotePad)
                         {
                             item.NotePad = tb.Text;
                         }
@@ -1899,10 +1894,10 @@ namespace RaltaRo
                 {
                     // A taken name is reverted. Text equal to the current name is not a clash, so
                     // no message is shown.
-                    if (tb.Text != Utilities.listNotePads[iN].Name)
+                    if (tb.Text != Utilities.listNotePads[padIndex].Name)
                     {
                         _ = new TellBox("This name is already taken", "Error").ShowDialog();
-                        tb.Text = Utilities.listNotePads[iN].Name;
+                        tb.Text = Utilities.listNotePads[padIndex].Name;
                     }
                 }
                 DataHandler.Save();
@@ -2068,8 +2063,8 @@ namespace RaltaRo
         private void DeleteWorkspace_Btn_Click(object sender, RoutedEventArgs e)
         {
             // Deletion goes ahead only after the confirmation box returns true.
-            var window = (new TellBox("Do you really want to delete " + NotepadName_TB.Text + "? All included notes will be deleted as well. This can never be undone!", "Delete "+ NotepadName_TB.Text, Visibility.Visible, 0)).ShowDialog();
-            if (window == true)
+            var confirmed = (new TellBox("Do you really want to delete " + NotepadName_TB.Text + "? All included notes will be deleted as well. This can never be undone!", "Delete "+ NotepadName_TB.Text, Visibility.Visible, 0)).ShowDialog();
+            if (confirmed == true)
             {
                 DeleteController.DeleteWorkspace(NotepadName_TB.Text);
                 MainFrame.Content = new Notes();
@@ -2127,11 +2122,11 @@ namespace RaltaRo
                     Utilities.currentNotesIndex = GetNoteIndex(Utilities.linksInThisNote[LB_LinkIn.SelectedIndex].Path);
                     DataHandler.CreateNoteFolderFile(Utilities.listNotes[Utilities.currentNotesIndex].Name, NoteTypes.Draw);
                     MainFrame.Content = new EditDrawing();
-                    foreach (Window w2 in Application.Current.Windows)
+                    foreach (Window window in Application.Current.Windows)
                     {
-                        if (w2.GetType() == typeof(PopOutMarkdown_Win))
+                        if (window.GetType() == typeof(PopOutMarkdown_Win))
                         {
-                            (w2 as PopOutMarkdown_Win).Close();
+                            window.Close();
                         }
                     }
                 }
@@ -2140,11 +2135,11 @@ namespace RaltaRo
                     Utilities.currentNotesIndex = GetNoteIndex(Utilities.linksInThisNote[LB_LinkIn.SelectedIndex].Path);
                     DataHandler.CreateNoteFolderFile(Utilities.listNotes[Utilities.currentNotesIndex].Name, NoteTypes.Text);
                     MainFrame.Content = new EditText();
-                    foreach (Window w2 in Application.Current.Windows)
+                    foreach (Window window in Application.Current.Windows)
                     {
-                        if (w2.GetType() == typeof(PopOutMarkdown_Win))
+                        if (window.GetType() == typeof(PopOutMarkdown_Win))
                         {
-                            (w2 as PopOutMarkdown_Win).Close();
+                            window.Close();
                         }
                     }
                 }
@@ -2154,11 +2149,11 @@ namespace RaltaRo
                     DataHandler.CreateNoteFolderFile(Utilities.listNotes[Utilities.currentNotesIndex].Name, NoteTypes.Tasks);
                     MainFrame.Content = new EditTasks();
 
-                    foreach (Window w2 in Application.Current.Windows)
+                    foreach (Window window in Application.Current.Windows)
                     {
-                        if (w2.GetType() == typeof(PopOutMarkdown_Win))
+                        if (window.GetType() == typeof(PopOutMarkdown_Win))
                         {
-                            (w2 as PopOutMarkdown_Win).Close();
+                            window.Close();
                         }
                     }
                 }
@@ -2205,11 +2200,11 @@ namespace RaltaRo
                     MainFrame.Content = new EditDrawing();
                 }
 
-                foreach (Window w2 in Application.Current.Windows)
+                foreach (Window window in Application.Current.Windows)
                 {
-                    if (w2.GetType() == typeof(PopOutMarkdown_Win))
+                    if (window.GetType() == typeof(PopOutMarkdown_Win))
                     {
-                        (w2 as PopOutMarkdown_Win).Close();
+                        window.Close();
                     }
                 }
             }
