@@ -51,15 +51,15 @@ namespace RaltaRo
 					catch (Exception ex)
 					{
 						Console.WriteLine(ex.Message);
-						lw.Close();
+						loadingWin.Close();
 					}
 				}
-				lw.Close();
+				loadingWin.Close();
 			}
 			catch (Exception ex)
 			{
 				Console.WriteLine(ex.Message);
-				lw.Close();
+				loadingWin.Close();
 			}
 		}
 
@@ -124,7 +124,7 @@ namespace RaltaRo
 		{
 			try
 			{
-				List<int> tempRemoveIndex = new List<int>();
+				List<int> removeIndices = new List<int>();
 				for (int i = 0; i < ink.Children.Count; i++)
 				{
 					if (ink.Children[i] is RichTextBox)
@@ -144,22 +144,21 @@ namespace RaltaRo
 						}
 						if (string.IsNullOrEmpty(textRange.Text.Trim()) && !isSelected)
 						{
-							tempRemoveIndex.Add(i);
+							removeIndices.Add(i);
 						}
 					}
 				}
-				if (tempRemoveIndex.Count > 0)
+				if (removeIndices.Count > 0)
 				{
-					for (int y = tempRemoveIndex.Count - 1; y >= 0; y--)
+					for (int y = removeIndices.Count - 1; y >= 0; y--)
 					{
-						ink.Children.RemoveAt(tempRemoveIndex[y]);
+						ink.Children.RemoveAt(removeIndices[y]);
 					}
 				}
 			}
 			catch (Exception ex)
 			{
-				TellBox tb = new TellBox(ex.Message, "Error by cleaning up");
-				tb.ShowDialog();
+				new TellBox(ex.Message, "Error by cleaning up").ShowDialog();
 			}
 		}
 
@@ -174,7 +173,7 @@ namespace RaltaRo
 			//Saving Stuff
 			SaveInkCanvas(Utilities.pages[preIndex].File);
 			DeleteEmptyRTB();
-			TakeCover(DataHandler.path + @"/Notivity/App/Thumbnails/" + TB_Name.Text + ".png");
+			TakeCover(DataHandler.path + DataHandler.AppFolder + "Thumbnails/" + TB_Name.Text + ".png");
 			DataHandler.SaveColors(colors);
 			DataHandler.Save();
 			Console.WriteLine("Saved Draw");
@@ -184,10 +183,10 @@ namespace RaltaRo
 		{
 			try
 			{
-				RenderTargetBitmap rtb = new RenderTargetBitmap((int)ink.ActualWidth, (int)(ink.ActualWidth / 1.7777), 96, 96, PixelFormats.Default);
-				rtb.Render(CanvasGrid);
+				RenderTargetBitmap bitmap = new RenderTargetBitmap((int)ink.ActualWidth, (int)(ink.ActualWidth / 1.7777), 96, 96, PixelFormats.Default);
+				bitmap.Render(CanvasGrid);
 				PngBitmapEncoder png = new PngBitmapEncoder();
-				png.Frames.Add(BitmapFrame.Create(rtb));
+				png.Frames.Add(BitmapFrame.Create(bitmap));
 				Stream stream = File.Create(path);
 				png.Save(stream);
 				stream.Close();
@@ -212,8 +211,7 @@ namespace RaltaRo
 			InkCanvas.SetLeft(rtb, 50);
 			InkCanvas.SetTop(rtb, 50);
 			AddRedoUndo(rtb);
-			var tempList = new List<UIElement>() { rtb };
-			ink.Select(tempList);
+			ink.Select(new List<UIElement>() { rtb });
 		}
 
 		private void AddImage_Btn_Click(object sender, RoutedEventArgs e)
@@ -222,10 +220,10 @@ namespace RaltaRo
 			fileDialog.Filter = "PNG|*.png|JPG|*.jpg;*.jpeg|GIF|*.gif|Bitmap|*.bmp|WEBP|*.webp|ICO|*.ico|All files|*.*";
 			if ((bool)fileDialog.ShowDialog())
 			{
-				UIElement temp = CreateElementFromFile(fileDialog.FileName);
-				if (temp == null) return; // "All files" may pick a type that gives no element
-				ink.Children.Add(temp);
-				AddRedoUndo(temp);
+				UIElement element = CreateElementFromFile(fileDialog.FileName);
+				if (element == null) return; // "All files" may pick a type that gives no element
+				ink.Children.Add(element);
+				AddRedoUndo(element);
 			}
 		}
 
@@ -235,10 +233,10 @@ namespace RaltaRo
 			fileDialog.Filter = "MP4|*.mp4|MOV|*.mov|All files|*.*";
 			if ((bool)fileDialog.ShowDialog())
 			{
-				UIElement temp = CreateElementFromFile(fileDialog.FileName);
-				if (temp == null) return; // "All files" may pick a type that gives no element
-				ink.Children.Add(temp);
-				AddRedoUndo(temp);
+				UIElement element = CreateElementFromFile(fileDialog.FileName);
+				if (element == null) return; // "All files" may pick a type that gives no element
+				ink.Children.Add(element);
+				AddRedoUndo(element);
 			}
 		}
 
@@ -248,10 +246,10 @@ namespace RaltaRo
 			fileDialog.Filter = "Wave Audio|*.wav|MP3|*.mp3|All files|*.*";
 			if ((bool)fileDialog.ShowDialog())
 			{
-				UIElement temp = CreateElementFromFile(fileDialog.FileName);
-				if (temp == null) return; // "All files" may pick a type that gives no element
-				ink.Children.Add(temp);
-				AddRedoUndo(temp);
+				UIElement element = CreateElementFromFile(fileDialog.FileName);
+				if (element == null) return; // "All files" may pick a type that gives no element
+				ink.Children.Add(element);
+				AddRedoUndo(element);
 			}
 		}
 
@@ -261,9 +259,9 @@ namespace RaltaRo
 			fileDialog.Filter = "PDF|*.pdf";
 			if ((bool)fileDialog.ShowDialog())
 			{
-				UIElement temp = CreateElementFromFile(fileDialog.FileName);
-				ink.Children.Add(temp);
-				AddRedoUndo(temp);
+				UIElement element = CreateElementFromFile(fileDialog.FileName);
+				ink.Children.Add(element);
+				AddRedoUndo(element);
 			}
 		}
 
@@ -285,19 +283,19 @@ namespace RaltaRo
 				{
 					LB_Pages.SelectedIndex = i;
 					CanvasGrid.UpdateLayout();
-					string path = DataHandler.path + @"/Notivity/App/Cache/" + Utilities.pages[i].Name + ".png";
-					RenderTargetBitmap rtb = new RenderTargetBitmap((int)CanvasGrid.ActualWidth * 2, (int)CanvasGrid.ActualHeight * 2, 192, 192, PixelFormats.Default);
-					rtb.Render(CanvasGrid);
+					string path = DataHandler.path + DataHandler.AppFolder + "Cache/" + Utilities.pages[i].Name + ".png";
+					RenderTargetBitmap bitmap = new RenderTargetBitmap((int)CanvasGrid.ActualWidth * 2, (int)CanvasGrid.ActualHeight * 2, 192, 192, PixelFormats.Default);
+					bitmap.Render(CanvasGrid);
 					PngBitmapEncoder png = new PngBitmapEncoder();
-					png.Frames.Add(BitmapFrame.Create(rtb));
+					png.Frames.Add(BitmapFrame.Create(bitmap));
 					using (Stream stream = File.Create(path))
 					{
 						png.Save(stream);
 						drawPDFExportModels.Add(new DrawPDFExportModel()
 						{
 							filePath = path,
-							Width = rtb.Width, 
-							Height = rtb.Height,
+							Width = bitmap.Width, 
+							Height = bitmap.Height,
 						});
 					}
 				}
@@ -339,14 +337,14 @@ namespace RaltaRo
 			{ //Null, wenn keine Dateien gezogen werden (z. B. Text); dann wird nichts eingefügt
 				foreach (string file in drags)
 				{ //nochmal jede einzelne Datei prüfen
-					UIElement tempElement = CreateElementFromFile(file);
-					if (tempElement != null)
+					UIElement element = CreateElementFromFile(file);
+					if (element != null)
 					{
 						Point wPoint = e.GetPosition(ink);
-						InkCanvas.SetLeft(tempElement, wPoint.X);
-						InkCanvas.SetTop(tempElement, wPoint.Y);
-						ink.Children.Add(tempElement);
-						AddRedoUndo(tempElement);
+						InkCanvas.SetLeft(element, wPoint.X);
+						InkCanvas.SetTop(element, wPoint.Y);
+						ink.Children.Add(element);
+						AddRedoUndo(element);
 					}
 				}
 			}
@@ -362,20 +360,19 @@ namespace RaltaRo
 		{
 			object helperObject = typeof(MediaElement).GetField("_helper",
 					BindingFlags.NonPublic | BindingFlags.Instance).GetValue(myMedia);
-			MediaState state = (MediaState)helperObject.GetType().GetField(
+			return (MediaState)helperObject.GetType().GetField(
 					"_currentState", BindingFlags.NonPublic | BindingFlags.Instance).
 					GetValue(helperObject);
-			return state;
 		}
 
 		private UIElement CreateElementFromFile(string filePath)
 		{
 			#region Src-Copy
 
-			string temppath = noteFolderPath + @"Files/media" + DateTime.Now.ToShortDateString().Replace(".", "").Replace("/", "") + DateTime.Now.Hour + DateTime.Now.Minute + DateTime.Now.Second + DateTime.Now.Millisecond + DateTime.Now.Microsecond + DateTime.Now.Nanosecond + Path.GetExtension(filePath);
-			if (FileManagement.CopyFile(filePath, temppath))
+			string copyPath = noteFolderPath + @"Files/media" + DateTime.Now.ToShortDateString().Replace(".", "").Replace("/", "") + DateTime.Now.Hour + DateTime.Now.Minute + DateTime.Now.Second + DateTime.Now.Millisecond + DateTime.Now.Microsecond + DateTime.Now.Nanosecond + Path.GetExtension(filePath);
+			if (FileManagement.CopyFile(filePath, copyPath))
 			{
-				filePath = temppath;
+				filePath = copyPath;
 			}
 
 			#endregion Src-Copy
@@ -443,8 +440,7 @@ namespace RaltaRo
 					}
 				case ".pdf":
 					{
-						Microsoft.Web.WebView2.Wpf.WebView2 webview = new Microsoft.Web.WebView2.Wpf.WebView2() { Source = new Uri(filePath), Width = 350, Height = 620};
-						return webview;
+						return new Microsoft.Web.WebView2.Wpf.WebView2() { Source = new Uri(filePath), Width = 350, Height = 620};
 					}
 				default:
 					return null;
@@ -532,8 +528,8 @@ namespace RaltaRo
 
 		private void SaveColor_Btn_Click(object sender, RoutedEventArgs e)
 		{
-			System.Windows.Media.Color c = System.Windows.Media.Color.FromArgb((byte)slider_A.Value, (byte)slider_R.Value, (byte)slider_G.Value, (byte)slider_B.Value);
-			colors.Add(new ColorListProps() { Color = c, Text = "R: " + slider_R.Value + "; G: " + slider_G.Value + "; B: " + slider_B.Value + "; A: " + slider_A.Value });
+			System.Windows.Media.Color color = System.Windows.Media.Color.FromArgb((byte)slider_A.Value, (byte)slider_R.Value, (byte)slider_G.Value, (byte)slider_B.Value);
+			colors.Add(new ColorListProps() { Color = color, Text = "R: " + slider_R.Value + "; G: " + slider_G.Value + "; B: " + slider_B.Value + "; A: " + slider_A.Value });
 
 			LB_Colors.SelectedIndex = 0;
 			LB_Colors.ItemsSource = null;
@@ -550,12 +546,10 @@ namespace RaltaRo
 		private void UpdateLiveColorPreview()
 		{
 			var color = System.Windows.Media.Color.FromArgb((byte)slider_A.Value, (byte)slider_R.Value, (byte)slider_G.Value, (byte)slider_B.Value);
-			var brush = new SolidColorBrush(color);
-			colorPicker.Background = brush;
+			colorPicker.Background = new SolidColorBrush(color);
 
 			//Convert to Hex
-			string tempHex = $"#{color.A:X2}{color.R:X2}{color.G:X2}{color.B:X2}";
-			TB_Hex.Text = tempHex;
+			TB_Hex.Text = $"#{color.A:X2}{color.R:X2}{color.G:X2}{color.B:X2}";
 		}
 
 		private void slider_R_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)

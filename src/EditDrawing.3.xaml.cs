@@ -171,8 +171,7 @@ namespace RaltaRo
         {
             // The slider value is a scale factor. 1.25 shows as "125%", and the cast truncates, so
             // 0.999 shows "99%".
-            double zoomV = S_Zoom.Value * 100;
-            TB_zoom.Text = ((int)zoomV).ToString() + "%";
+            TB_zoom.Text = ((int)(S_Zoom.Value * 100)).ToString() + "%";
         }
 
         #region Shapes
@@ -189,7 +188,7 @@ namespace RaltaRo
             // The current editing mode is kept so mouse-up can restore it; a shape button clicked
             // before the shape is drawn keeps the mode saved first. Setting None stops inking, so
             // the mouse handlers can draw the shape.
-            icem = allowShapes && ink.EditingMode == InkCanvasEditingMode.None ? icem : ink.EditingMode;
+            savedEditingMode = allowShapes && ink.EditingMode == InkCanvasEditingMode.None ? savedEditingMode : ink.EditingMode;
             ink.EditingMode = InkCanvasEditingMode.None;
             allowShapes = true;
 
@@ -199,7 +198,7 @@ namespace RaltaRo
         {
             popup1.IsOpen = false;
             shapeType = "Ellipse";
-            icem = allowShapes && ink.EditingMode == InkCanvasEditingMode.None ? icem : ink.EditingMode;
+            savedEditingMode = allowShapes && ink.EditingMode == InkCanvasEditingMode.None ? savedEditingMode : ink.EditingMode;
             ink.EditingMode = InkCanvasEditingMode.None;
             allowShapes = true;
 
@@ -209,7 +208,7 @@ namespace RaltaRo
         {
             popup1.IsOpen = false;
             shapeType = "Line";
-            icem = allowShapes && ink.EditingMode == InkCanvasEditingMode.None ? icem : ink.EditingMode;
+            savedEditingMode = allowShapes && ink.EditingMode == InkCanvasEditingMode.None ? savedEditingMode : ink.EditingMode;
             ink.EditingMode = InkCanvasEditingMode.None;
             allowShapes = true;
         }
@@ -223,8 +222,8 @@ namespace RaltaRo
                 startPoint = e.GetPosition(ink);
 
 
-                Point point2 = e.GetPosition(ink);
-                Console.WriteLine($@"X: {point2.X}, Y: {point2.Y}");
+                Point pressPoint = e.GetPosition(ink);
+                Console.WriteLine($@"X: {pressPoint.X}, Y: {pressPoint.Y}");
 
                 Color fillColor;
                 Color borderColor;
@@ -285,15 +284,15 @@ namespace RaltaRo
                 if (shapeType == "Line")
                 {
                     ink.Children.Add(shape);
-                    InkCanvas.SetLeft(shape, point2.X);
-                    InkCanvas.SetTop(shape, point2.Y);
+                    InkCanvas.SetLeft(shape, pressPoint.X);
+                    InkCanvas.SetTop(shape, pressPoint.Y);
                 }
                 else
                 {
                     ink.Children.Add(shape);
-                    InkCanvas.SetLeft(shape, point2.X);
-                    InkCanvas.SetTop(shape, point2.Y);
-                    Console.WriteLine($@"X: {point2.X}, Y: {point2.Y}");
+                    InkCanvas.SetLeft(shape, pressPoint.X);
+                    InkCanvas.SetTop(shape, pressPoint.Y);
+                    Console.WriteLine($@"X: {pressPoint.X}, Y: {pressPoint.Y}");
                 }
 
 
@@ -320,10 +319,8 @@ namespace RaltaRo
                     // Line coordinates are offsets from the press point set as its Left/Top, so
                     // they may be negative. Dragging from (100,50) to (60,80) gives X2=-40 and
                     // Y2=30.
-                    double x2 = currentPoint.X - startPoint.X;
-                    double y2 = currentPoint.Y - startPoint.Y;
-                    ((Line)shape).X2 = x2;
-                    ((Line)shape).Y2 = y2;
+                    ((Line)shape).X2 = currentPoint.X - startPoint.X;
+                    ((Line)shape).Y2 = currentPoint.Y - startPoint.Y;
 
 
                 }
@@ -346,7 +343,7 @@ namespace RaltaRo
                 isDragging = false;
                 allowShapes = false;
                 // This restores the mode saved when the shape button was clicked.
-                ink.EditingMode = icem;
+                ink.EditingMode = savedEditingMode;
             }
         }
 
@@ -363,9 +360,7 @@ namespace RaltaRo
         {
             // The canvas is cleared only when the dialog returns true. Double-clicking the button
             // clears without asking.
-            TellBox tell = new TellBox("Do you want to clear the canvas?", "Clear Canvas", Visibility.Visible, 0);
-            bool? o = tell.ShowDialog();
-            if (o == true)
+            if (new TellBox("Do you want to clear the canvas?", "Clear Canvas", Visibility.Visible, 0).ShowDialog() == true)
             {
                 // This removes both the child elements and the ink strokes.
                 ink.Children.Clear();
@@ -387,38 +382,38 @@ namespace RaltaRo
                 // This relies on a fixed context-menu layout. Items[0] holds a panel with the
                 // family and size combos, and Items[1] holds the bold, italic and underline
                 // toggles.
-                StackPanel stackPanel1 = ((richTextBox.ContextMenu.Items[0] as StackPanel)).Children[0] as StackPanel;
-                StackPanel stackPanel2 = richTextBox.ContextMenu.Items[1] as StackPanel;
-                ComboBox FF1 = ((stackPanel1).Children[0] as ComboBox);
-                ComboBox FS1 = ((stackPanel1).Children[1] as ComboBox);
-                ToggleButton BOLD1 = ((stackPanel2).Children[0] as ToggleButton);
-                ToggleButton ITALIC1 = ((stackPanel2).Children[1] as ToggleButton);
-                ToggleButton UNDERLINE1 = ((stackPanel2).Children[2] as ToggleButton);
-                object temp;
+                StackPanel fontPanel = ((richTextBox.ContextMenu.Items[0] as StackPanel)).Children[0] as StackPanel;
+                StackPanel stylePanel = richTextBox.ContextMenu.Items[1] as StackPanel;
+                ComboBox fontFamilyCombo = ((fontPanel).Children[0] as ComboBox);
+                ComboBox fontSizeCombo = ((fontPanel).Children[1] as ComboBox);
+                ToggleButton boldToggle = ((stylePanel).Children[0] as ToggleButton);
+                ToggleButton italicToggle = ((stylePanel).Children[1] as ToggleButton);
+                ToggleButton underlineToggle = ((stylePanel).Children[2] as ToggleButton);
+                object value;
 
                 //BOLD TOGGLE
-                temp = richTextBox.Selection.GetPropertyValue(TextElement.FontWeightProperty);
+                value = richTextBox.Selection.GetPropertyValue(TextElement.FontWeightProperty);
                 // GetPropertyValue returns UnsetValue when the selection mixes values, so the
                 // toggle is then unchecked.
-                BOLD1.IsChecked = (temp != DependencyProperty.UnsetValue) && (temp.Equals(FontWeights.Bold));
-                Bold_Btn.IsChecked = (temp != DependencyProperty.UnsetValue) && (temp.Equals(FontWeights.Bold));
+                boldToggle.IsChecked = (value != DependencyProperty.UnsetValue) && (value.Equals(FontWeights.Bold));
+                Bold_Btn.IsChecked = (value != DependencyProperty.UnsetValue) && (value.Equals(FontWeights.Bold));
 
                 //ITALIC TOGGLE
-                temp = richTextBox.Selection.GetPropertyValue(TextElement.FontStyleProperty);
-                ITALIC1.IsChecked = (temp != DependencyProperty.UnsetValue) && (temp.Equals(FontStyles.Italic));
-                Italic_Btn.IsChecked = (temp != DependencyProperty.UnsetValue) && (temp.Equals(FontStyles.Italic));
+                value = richTextBox.Selection.GetPropertyValue(TextElement.FontStyleProperty);
+                italicToggle.IsChecked = (value != DependencyProperty.UnsetValue) && (value.Equals(FontStyles.Italic));
+                Italic_Btn.IsChecked = (value != DependencyProperty.UnsetValue) && (value.Equals(FontStyles.Italic));
 
                 //UNDERLINE TOGGLE
-                temp = richTextBox.Selection.GetPropertyValue(Inline.TextDecorationsProperty);
-                UNDERLINE1.IsChecked = (temp != DependencyProperty.UnsetValue) && (temp.Equals(TextDecorations.Underline));
-                Underline_Btn.IsChecked = (temp != DependencyProperty.UnsetValue) && (temp.Equals(TextDecorations.Underline));
+                value = richTextBox.Selection.GetPropertyValue(Inline.TextDecorationsProperty);
+                underlineToggle.IsChecked = (value != DependencyProperty.UnsetValue) && (value.Equals(TextDecorations.Underline));
+                Underline_Btn.IsChecked = (value != DependencyProperty.UnsetValue) && (value.Equals(TextDecorations.Underline));
 
-                temp = richTextBox.Selection.GetPropertyValue(TextElement.FontFamilyProperty);
-                FF1.SelectedItem = temp;
-                cmbFontFamilyIg.SelectedItem = temp;
-                temp = richTextBox.Selection.GetPropertyValue(TextElement.FontSizeProperty);
-                FS1.Text = temp.ToString();
-                cmbFontSizeIg.Text = temp.ToString();
+                value = richTextBox.Selection.GetPropertyValue(TextElement.FontFamilyProperty);
+                fontFamilyCombo.SelectedItem = value;
+                cmbFontFamilyIg.SelectedItem = value;
+                value = richTextBox.Selection.GetPropertyValue(TextElement.FontSizeProperty);
+                fontSizeCombo.Text = value.ToString();
+                cmbFontSizeIg.Text = value.ToString();
 
             }
 
@@ -435,11 +430,11 @@ namespace RaltaRo
                 RichTextBox rt = new RichTextBox();
 
                 // Only the first selected RichTextBox is formatted.
-                foreach (UIElement _el in ink.GetSelectedElements())
+                foreach (UIElement element in ink.GetSelectedElements())
                 {
-                    if (_el is RichTextBox)
+                    if (element is RichTextBox)
                     {
-                        rt = _el as RichTextBox;
+                        rt = element as RichTextBox;
                         break;
                     }
 
@@ -457,11 +452,11 @@ namespace RaltaRo
                 RichTextBox rt = new RichTextBox();
 
                 // With no break, the last selected RichTextBox is the one formatted.
-                foreach (UIElement _el in ink.GetSelectedElements())
+                foreach (UIElement element in ink.GetSelectedElements())
                 {
-                    if (_el is RichTextBox)
+                    if (element is RichTextBox)
                     {
-                        rt = _el as RichTextBox;
+                        rt = element as RichTextBox;
                     }
                 }
                 // The size is applied from text, and text that isn't a valid size throws and is
@@ -708,8 +703,7 @@ namespace RaltaRo
 
             open.Filter = "PNG|*.png" + "|JPG|*.jpg;*.jpeg" + "|GIF|*.gif" + "|Bitmap|*.bmp" + "|WEBP|*.webp" + "|ICO|*.ico" + "|All files|*.*";
 
-            bool? result = open.ShowDialog();
-            if (result == true)
+            if (open.ShowDialog() == true)
             {
                 TB_ImagePath.Text = open.FileName;
                 // The image mode stores the file path itself as backgroundMode.
@@ -757,10 +751,10 @@ namespace RaltaRo
                             StackPanel panel = button.Content as StackPanel;
                             // Link buttons hold name, icon and type TextBlocks in that order. Type
                             // text that isn't a NoteTypes name throws, which ends the loop.
-                            TextBlock Name = (panel.Children[0] as TextBlock);
-                            TextBlock Icon = (panel.Children[1] as TextBlock);
-                            TextBlock Type = (panel.Children[2] as TextBlock);
-                            Utilities.linksInThisNote.Add(new LinkSidebarContext { IconUC = Icon.Text, Name = Name.Text, Type = Enum.Parse<NoteTypes>(Type.Text), Path = Name.Text });
+                            TextBlock nameBlock = (panel.Children[0] as TextBlock);
+                            TextBlock iconBlock = (panel.Children[1] as TextBlock);
+                            TextBlock typeBlock = (panel.Children[2] as TextBlock);
+                            Utilities.linksInThisNote.Add(new LinkSidebarContext { IconUC = iconBlock.Text, Name = nameBlock.Text, Type = Enum.Parse<NoteTypes>(typeBlock.Text), Path = nameBlock.Text });
                         }
                     }
                 }

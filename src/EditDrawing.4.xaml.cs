@@ -38,20 +38,20 @@ namespace RaltaRo
             // before the timer may stop, and every 100th tick (about once a second) runs the
             // slower link and workspace refresh. The count goes on below zero; the % 100 test
             // still matches -100, -200 and so on.
-            int iTimer=501;
+            int ticksLeft=501;
             DispatcherTimer timer=new DispatcherTimer();
             timer.Interval = TimeSpan.FromMilliseconds(10);
             timer.Tick += (s, a) =>
             {
-                iTimer--;
+                ticksLeft--;
 
                 // A page request is honoured only while this page is shown and the index is in
                 // range, and is then used up. Otherwise it is cleared to -1, so a request made
                 // while another page is current is dropped, not replayed later.
                 if (Utilities.goToPageIndex >= 0 && Utilities.goToPageIndex < Utilities.pages.Count && Utilities.currentPage == this)
                 {
-                    indexP = Utilities.goToPageIndex;
-                    ChangePage(indexP);
+                    requestedPageIndex = Utilities.goToPageIndex;
+                    ChangePage(requestedPageIndex);
                     Utilities.goToPageIndex = -1;
                 }
                 else
@@ -69,7 +69,7 @@ namespace RaltaRo
                 if (Utilities.ApplicationIsActivated())
                 {
                     Keys();
-                    if (iTimer % 100 == 0)
+                    if (ticksLeft % 100 == 0)
                     {
                         SendLinks();
                         SetPad_btn.Content = NoteManagement.GetWorkspaceOfNote(Utilities.currentNotesIndex);
@@ -78,7 +78,7 @@ namespace RaltaRo
                 Autosave();
                 // The timer outlives the page. It stops only after this page is left and at least
                 // 501 ticks have passed, and it keeps autosaving until then.
-                if (Utilities.currentPage != this && iTimer <= 0)
+                if (Utilities.currentPage != this && ticksLeft <= 0)
                 {
                     timer.Stop();
                 }
@@ -181,7 +181,7 @@ namespace RaltaRo
                 {
                     // If the grid holds no MediaElement, this empty one reports position 0. If it
                     // holds several, the last one wins.
-                    MediaElement Med = new MediaElement();
+                    MediaElement media = new MediaElement();
                     foreach (UIElement ui in ink.GetSelectedElements())
                     {
                         if(ui is Grid)
@@ -191,13 +191,13 @@ namespace RaltaRo
                                 if (item is MediaElement)
                                 {
                                     Console.WriteLine("Media");
-                                    Med = item as MediaElement;
+                                    media = item as MediaElement;
                                 }
                             }
                         }
 
                     }
-                    MediaProgress.Value = Med.Position.TotalSeconds;
+                    MediaProgress.Value = media.Position.TotalSeconds;
 
                 }
 
@@ -234,13 +234,13 @@ namespace RaltaRo
 
         private void Autosave()
         {
-            asCount--;
+            autosaveCountdown--;
             // Saves only when the count reaches exactly zero, then re-arms at 300000 ticks, about
             // 50 minutes at the nominal 10 ms tick. The current page's canvas file is written
             // first, then note data, then colours.
-            if (asCount == 0)
+            if (autosaveCountdown == 0)
             {
-                asCount = 300000;
+                autosaveCountdown = 300000;
                 SaveInkCanvas(Utilities.pages[LB_Pages.SelectedIndex].File);
                 DataHandler.Save();
 
@@ -364,11 +364,11 @@ namespace RaltaRo
                     if (rich != null)
                     {
                         double LastRotation = 0;
-                        var desiredTransform = rich.RenderTransform as RotateTransform;
+                        var existingTransform = rich.RenderTransform as RotateTransform;
 
-                        if (desiredTransform != null)
+                        if (existingTransform != null)
                         {
-                            LastRotation = desiredTransform.Angle;
+                            LastRotation = existingTransform.Angle;
                         }
                         // Rebuilt on every tick, even when direction is 0, around the centre taken
                         // from Width and Height. For example, a 200 by 100 box at 30 degrees goes
@@ -383,11 +383,11 @@ namespace RaltaRo
                     if (img != null)
                     {
                         double LastRotation = 0;
-                        var desiredTransform = img.RenderTransform as RotateTransform;
+                        var existingTransform = img.RenderTransform as RotateTransform;
 
-                        if (desiredTransform != null)
+                        if (existingTransform != null)
                         {
-                            LastRotation = desiredTransform.Angle;
+                            LastRotation = existingTransform.Angle;
                         }
                         // Same as for the RichTextBox: the previous angle plus direction, around
                         // half Width and half Height.
@@ -400,11 +400,11 @@ namespace RaltaRo
                     if (rect != null)
                     {
                         double LastRotation = 0;
-                        var desiredTransform = rect.RenderTransform as RotateTransform;
+                        var existingTransform = rect.RenderTransform as RotateTransform;
 
-                        if (desiredTransform != null)
+                        if (existingTransform != null)
                         {
-                            LastRotation = desiredTransform.Angle;
+                            LastRotation = existingTransform.Angle;
                         }
                         // Same as for the RichTextBox: the previous angle plus direction, around
                         // half Width and half Height.
@@ -417,11 +417,11 @@ namespace RaltaRo
                     if (ellip != null)
                     {
                         double LastRotation = 0;
-                        var desiredTransform = ellip.RenderTransform as RotateTransform;
+                        var existingTransform = ellip.RenderTransform as RotateTransform;
 
-                        if (desiredTransform != null)
+                        if (existingTransform != null)
                         {
-                            LastRotation = desiredTransform.Angle;
+                            LastRotation = existingTransform.Angle;
                         }
                         // Same as for the RichTextBox: the previous angle plus direction, around
                         // half Width and half Height.
@@ -433,11 +433,11 @@ namespace RaltaRo
         }
 
         /// <summary>
-        /// Despite the name, returns the size: X is Width and Y is Height. These are the set Width
+        /// Returns the size: X is Width and Y is Height. These are the set Width
         /// and Height, not the rendered size. Types not listed give (0, 0), so they count only by
         /// their position.
         /// </summary>
-        private Point GetUIElementWidth(UIElement ui)
+        private Point GetUIElementSize(UIElement ui)
         {
             if(ui is RichTextBox)
             {
@@ -501,22 +501,22 @@ namespace RaltaRo
                     // area. Stroke extent uses point coordinates only, with no pen width added. A
                     // child whose top or Height is unset (NaN) never raises the bound, since
                     // comparisons with NaN are false.
-                    Point outElemPoint = new Point(0, 0), strokeMax = new Point(0, 0);
+                    Point elementsMax = new Point(0, 0), strokeMax = new Point(0, 0);
                     Point max = new Point(0, 0);
                     foreach (UIElement ui in elements)
                     {
-                        if (outElemPoint.Y < InkCanvas.GetTop(ui) + GetUIElementWidth(ui).Y) outElemPoint.Y = InkCanvas.GetTop(ui) + GetUIElementWidth(ui).Y;
+                        if (elementsMax.Y < InkCanvas.GetTop(ui) + GetUIElementSize(ui).Y) elementsMax.Y = InkCanvas.GetTop(ui) + GetUIElementSize(ui).Y;
                     }
                     foreach (Stroke stroke in strokes)
                     {
-                        Point strokemax = new Point(0, 0);
+                        Point currentStrokeMax = new Point(0, 0);
                         foreach (StylusPoint stp in stroke.StylusPoints)
                         {
-                            if (strokemax.Y < stp.Y) strokemax = (Point)stp;
+                            if (currentStrokeMax.Y < stp.Y) currentStrokeMax = (Point)stp;
                         }
-                        if (strokeMax.Y < strokemax.Y) strokeMax.Y = strokemax.Y;
+                        if (strokeMax.Y < currentStrokeMax.Y) strokeMax.Y = currentStrokeMax.Y;
                     }
-                    if (outElemPoint.Y > strokeMax.Y) max.Y = outElemPoint.Y;
+                    if (elementsMax.Y > strokeMax.Y) max.Y = elementsMax.Y;
                     else max.Y = strokeMax.Y;
 
                     // Shrinks only if the smaller height still covers both the content and the
@@ -537,22 +537,22 @@ namespace RaltaRo
                 { 
                     var elements = ink.Children;
                     var strokes = ink.Strokes;
-                    Point outElemPoint = new Point(0, 0), strokeMax=new Point(0,0);
+                    Point elementsMax = new Point(0, 0), strokeMax=new Point(0,0);
                     Point max=new Point(0,0);
                     foreach (UIElement ui in elements)
                     {
-                        if (outElemPoint.X < InkCanvas.GetLeft(ui) + GetUIElementWidth(ui).X) outElemPoint.X = InkCanvas.GetLeft(ui) + GetUIElementWidth(ui).X;
+                        if (elementsMax.X < InkCanvas.GetLeft(ui) + GetUIElementSize(ui).X) elementsMax.X = InkCanvas.GetLeft(ui) + GetUIElementSize(ui).X;
                     }
                     foreach(Stroke stroke in strokes)
                     {
-                        Point strokemax = new Point(0, 0);
+                        Point currentStrokeMax = new Point(0, 0);
                         foreach(StylusPoint stp in stroke.StylusPoints)
                         {
-                            if (strokemax.X < stp.X) strokemax = (Point)stp;
+                            if (currentStrokeMax.X < stp.X) currentStrokeMax = (Point)stp;
                         }
-                        if (strokeMax.X < strokemax.X) strokeMax.X = strokemax.X;
+                        if (strokeMax.X < currentStrokeMax.X) strokeMax.X = currentStrokeMax.X;
                     }
-                    if (outElemPoint.X > strokeMax.X) max.X = outElemPoint.X;
+                    if (elementsMax.X > strokeMax.X) max.X = elementsMax.X;
                     else max.X = strokeMax.X;
 
                     // Same rule for width; a child's right edge is its left plus Width.

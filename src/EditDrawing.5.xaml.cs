@@ -29,7 +29,7 @@ public partial class EditDrawing{
         DataHandler.Save();
         DataHandler.SaveColors(colors);
         if (sender is Button button && button.Content is StackPanel sp) {
-            if (sp.Children[0] is TextBlock nameText && sp.Children[1] is TextBlock dateText &&
+            if (sp.Children[0] is TextBlock nameText && sp.Children[1] is TextBlock iconText &&
                 sp.Children[2] is TextBlock type) {
                 if (type.Text != NoteTypes.Website.ToString()) {
                     if (type.Text != NoteTypes.File.ToString()) {
@@ -112,18 +112,18 @@ public partial class EditDrawing{
     #region ComboBox Stroke Strength
 
     private void CB_ChooseLinkedNote_SelectionChanged(object sender, SelectionChangedEventArgs e) {
-        var item = sender as ComboBox;
+        var comboBox = sender as ComboBox;
         // With no note chosen (index below 1), there are no pages to pick, so the page chooser is
         // hidden.
-        if (item.SelectedIndex < 1) {
+        if (comboBox.SelectedIndex < 1) {
             CB_ChoosePage.Visibility = Visibility.Collapsed;
         }
         else {
             CB_ChoosePage.Items.Clear();
             // Item 0 of the combo box is "None". Note entries start at index 1, so index 1 maps
             // to listNotes[0].
-            foreach (var file in PageController.LoadPages(DataHandler.path + DataHandler.AppFolder + "Notes/" + Utilities.listNotes[item.SelectedIndex-1].Name + "/")) {
-                CB_ChoosePage.Items.Add(file.Name);
+            foreach (var page in PageController.LoadPages(DataHandler.path + DataHandler.AppFolder + "Notes/" + Utilities.listNotes[comboBox.SelectedIndex-1].Name + "/")) {
+                CB_ChoosePage.Items.Add(page.Name);
             }
             CB_ChoosePage.Visibility = Visibility.Visible;
         }
@@ -268,9 +268,9 @@ public partial class EditDrawing{
     }
 
     private void DeletePage_Btn_Click(object sender, RoutedEventArgs e) {
-        var tb = new TellBox("Are you sure you want to delete \""+Utilities.pages[LB_Pages.SelectedIndex].Name+"\"?\r\nThis cannot be undone.", "Error")
+        var confirmed = new TellBox("Are you sure you want to delete \""+Utilities.pages[LB_Pages.SelectedIndex].Name+"\"?\r\nThis cannot be undone.", "Error")
             .ShowDialog();
-        if (tb ==true) {
+        if (confirmed ==true) {
             // At least one page must always remain.
             if (Utilities.pages.Count > 1) {
                 var tempIndex = LB_Pages.SelectedIndex;
@@ -349,15 +349,15 @@ public partial class EditDrawing{
     }
     private void StartRecording() {
         // A new recording starts only when a device exists and no recording is running.
-        if (Utilities.audioDevices.Count > 0 && r?.isRecording != true) {
+        if (Utilities.audioDevices.Count > 0 && recorder?.isRecording != true) {
             string dir = noteFolderPath + "Files/";
             // The file name is built from the short date with dots and slashes removed, plus hour,
             // minute and second without padding. For example, 9:05:07 becomes "957", so two
             // recordings within the same second share a name.
             string name = $"voice_{DateTime.Now.ToShortDateString().Replace(".", "").Replace("/", "")}_{DateTime.Now.Hour}{DateTime.Now.Minute}{DateTime.Now.Second}.wav";
             filePath = Path.Combine(dir, name);
-            r = new Recorder(Properties.Settings.Default.SoundInputDeviceID, dir, name);
-            r.StartRecording();
+            recorder = new Recorder(Properties.Settings.Default.SoundInputDeviceID, dir, name);
+            recorder.StartRecording();
         }
         else {
             new TellBox("Please plug in a microphone!", "Error")
@@ -367,8 +367,8 @@ public partial class EditDrawing{
     }
     private void StopRecording() {
         // The clip is placed on the canvas only after StopRecording has finished writing the file.
-        if (Utilities.audioDevices.Count > 0 && r?.isRecording == true) {
-            r.StopRecording();
+        if (Utilities.audioDevices.Count > 0 && recorder?.isRecording == true) {
+            recorder.StopRecording();
             ink.Children.Add(CreateElementFromFile(filePath));
         }
         else {
@@ -387,13 +387,12 @@ public partial class EditDrawing{
             // If the selected Grid holds no MediaElement, the new MediaElement created here is the
             // one changed, so the shown media stays untouched.
             var mediaElement = new MediaElement();
-            var grid = new Grid();
             foreach (UIElement element in ink.GetSelectedElements()) {
                 if (element is Grid g) {
                     foreach (var child in g.Children) {
                         if (child is MediaElement media) {
                             Console.WriteLine("Media");
-                            mediaElement = (child as MediaElement);
+                            mediaElement = media;
                         }
                     }
                 }
@@ -413,13 +412,12 @@ public partial class EditDrawing{
     private void MediaVolume_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e) {
         if (ink.GetSelectedElements().Count == 1 && ink.GetSelectedElements()[0] is Grid) {
             var mediaElement = new MediaElement();
-            var grid = new Grid();
             foreach (UIElement element in ink.GetSelectedElements()) {
                 if (element is Grid g) {
                     foreach (var child in g.Children) {
                         if (child is MediaElement media) {
                             Console.WriteLine("Media");
-                            mediaElement = (child as MediaElement);
+                            mediaElement = media;
                         }
                     }
                 }                    
@@ -434,13 +432,12 @@ public partial class EditDrawing{
         if (ink.GetSelectedElements().Count == 1 && ink.GetSelectedElements()[0] is Grid) {
             var button = sender as Button;
             var mediaElement = new MediaElement();
-            var grid = new Grid();
             foreach (UIElement element in ink.GetSelectedElements()) {
                 if (element is Grid g) {
                     foreach (var child in g.Children) {
                         if (child is MediaElement media) {
                             Console.WriteLine("Media");
-                            mediaElement = (child as MediaElement);
+                            mediaElement = media;
                         }
                     }
                 }                    
@@ -463,13 +460,12 @@ public partial class EditDrawing{
         // progress updates would feed back into seeking.
         if (ink.GetSelectedElements().Count == 1 && ink.GetSelectedElements()[0] is Grid && MediaProgress.IsMouseOver) {
             var mediaElement = new MediaElement();
-            var grid = new Grid();
             foreach (UIElement element in ink.GetSelectedElements()) {
                 if (element is Grid g) {
                     foreach (var child in g.Children) {
                         if (child is MediaElement media) {
                             Console.WriteLine("Media");
-                            mediaElement = (child as MediaElement);
+                            mediaElement = media;
                         }
                     }
                 }                    
@@ -482,8 +478,7 @@ public partial class EditDrawing{
             // example, 90 gives h=0, then m=round(1.5)=2, then s=round(-30)=-30, and
             // TimeSpan(0,2,-30) is 90 seconds.
             int s = (int)Math.Round(((position / 60.0 / 60.0 - h) * 60 - m) * 60);
-            var time = new TimeSpan(h, m, s);
-            mediaElement.Position = time;
+            mediaElement.Position = new TimeSpan(h, m, s);
         }
     }
 
@@ -715,14 +710,14 @@ public partial class EditDrawing{
     private void PasteUIElement() {
         if (copyPasteElem.Count > 0) {
             foreach (UIElement element in copyPasteElem) {
-                var e = CloneElement(element);
+                var clone = CloneElement(element);
                 // Each pasted element is shifted 10 units right and down, so it does not sit
                 // exactly over its source.
-                InkCanvas.SetLeft(e, InkCanvas.GetLeft(e)+10);
-                InkCanvas.SetTop(e, InkCanvas.GetTop(e) + 10);
-                ink.Children.Add(e);
+                InkCanvas.SetLeft(clone, InkCanvas.GetLeft(clone)+10);
+                InkCanvas.SetTop(clone, InkCanvas.GetTop(clone) + 10);
+                ink.Children.Add(clone);
                 // Each pasted element is recorded as an addition, so undo removes it again.
-                AddRedoUndo(e);
+                AddRedoUndo(clone);
             }
         }
     }

@@ -55,16 +55,16 @@ public partial class EditDrawing : Page
             }
             else if (ink.GetSelectedElements()[0] is Image)
             {
-                Image? Image = ink.GetSelectedElements()[0] as Image;
+                Image? image = ink.GetSelectedElements()[0] as Image;
 
                 // Get the current rotation angle if the transform exists, or set it to 0
                 double currentRotationAngle = 0;
-                if (Image!.RenderTransform is RotateTransform existingTransform)
+                if (image!.RenderTransform is RotateTransform existingTransform)
                 {
                     currentRotationAngle = existingTransform.Angle;
                 }
 
-                Image.RenderTransform = new RotateTransform(currentRotationAngle + rotationAngle, Image.Width / 2, Image.Height / 2); // Change rotation angle as needed
+                image.RenderTransform = new RotateTransform(currentRotationAngle + rotationAngle, image.Width / 2, image.Height / 2); // Change rotation angle as needed
             }
             else if (ink.GetSelectedElements()[0] is Rectangle)
             {
@@ -123,16 +123,16 @@ public partial class EditDrawing : Page
             }
             else if (ink.GetSelectedElements()[0] is Image)
             {
-                Image? Image = ink.GetSelectedElements()[0] as Image;
+                Image? image = ink.GetSelectedElements()[0] as Image;
 
                 // Get the current rotation angle if the transform exists, or set it to 0
                 double currentRotationAngle = 0;
-                if (Image!.RenderTransform is RotateTransform existingTransform)
+                if (image!.RenderTransform is RotateTransform existingTransform)
                 {
                     currentRotationAngle = existingTransform.Angle;
                 }
 
-                Image.RenderTransform = new RotateTransform(currentRotationAngle + rotationAngle, Image.Width / 2, Image.Height / 2); // Change rotation angle as needed
+                image.RenderTransform = new RotateTransform(currentRotationAngle + rotationAngle, image.Width / 2, image.Height / 2); // Change rotation angle as needed
             }
             else if (ink.GetSelectedElements()[0] is Rectangle)
             {
@@ -225,30 +225,29 @@ public partial class EditDrawing : Page
 
             // Media falls back to an empty MediaElement when the grid holds none. If there are
             // several, the last one found is used.
-            MediaElement Media = new MediaElement();
-            Grid GMedia = new Grid();
+            MediaElement media = new MediaElement();
             foreach (UIElement child in ink.GetSelectedElements())
             {
-                if (child is Grid GMediaPlayer)
+                if (child is Grid grid)
                 {
-                    foreach (var VMedia in GMediaPlayer.Children)
+                    foreach (var item in grid.Children)
                     {
-                        if (VMedia is MediaElement)
+                        if (item is MediaElement)
                         {
                             Console.WriteLine("Media");
-                            Media = VMedia as MediaElement;
+                            media = item as MediaElement;
                         }
                     }
                 }
             }
             // The slider works in seconds. Its maximum is the media length (0 while none is
             // known) and its value is the current position.
-            MediaProgress.Maximum = Media.NaturalDuration.HasTimeSpan ? Media.NaturalDuration.TimeSpan.TotalSeconds : 0;
-            MediaProgress.Value = Media.Position.TotalSeconds;
+            MediaProgress.Maximum = media.NaturalDuration.HasTimeSpan ? media.NaturalDuration.TimeSpan.TotalSeconds : 0;
+            MediaProgress.Value = media.Position.TotalSeconds;
             // MediaElement.Volume runs from 0 to 1 and the slider from 0 to 100, so 0.4 shows as
             // 40.
-            MediaVolume.Value = Media.Volume * 100;
-            if (Media.IsMuted)
+            MediaVolume.Value = media.Volume * 100;
+            if (media.IsMuted)
             {
                 MediaMute.Content = "\uf6a9";
             }
@@ -259,7 +258,7 @@ public partial class EditDrawing : Page
             // Exact double matches map the speed to the combo index as ratio × 4 − 1. For example,
             // 1.5 gives 5 and 0.25 gives 0. Any other ratio leaves the current selection
             // unchanged.
-            switch (Media.SpeedRatio)
+            switch (media.SpeedRatio)
             {
                 case 0.25:
                     MediaSpeed.SelectedIndex = 0;
@@ -700,15 +699,15 @@ public partial class EditDrawing : Page
 
         // This hidden block carries the link type as text, and the page index plus one in its
         // FontSize (a FontSize must be above 0; no page chosen counts as page 0).
-        TextBlock misc = new TextBlock();
-        misc.Visibility = Visibility.Collapsed;
-        misc.Tag = "type";
-        misc.Text = type.ToString();
-        misc.FontSize = Math.Max(index, 0) + 1;
+        TextBlock typeBlock = new TextBlock();
+        typeBlock.Visibility = Visibility.Collapsed;
+        typeBlock.Tag = "type";
+        typeBlock.Text = type.ToString();
+        typeBlock.FontSize = Math.Max(index, 0) + 1;
 
         panel.Children.Add(textName);
         panel.Children.Add(icon);
-        panel.Children.Add(misc);
+        panel.Children.Add(typeBlock);
 
         button.Content = panel;
         button.Click += OpenLink;

@@ -44,19 +44,19 @@ namespace RaltaRo
 
         private string shapeType = "Rectangle";
 
-        private LoadingWin lw = new LoadingWin();
+        private LoadingWin loadingWin = new LoadingWin();
 
         private string backgroundMode = "0";
 
         private string bgColor = "";
 
-        private InkCanvasEditingMode icem = InkCanvasEditingMode.Ink;
+        private InkCanvasEditingMode savedEditingMode = InkCanvasEditingMode.Ink;
 
         private UIElementCollection copyPasteElem;
 
-        private int indexP = -1;
+        private int requestedPageIndex = -1;
 
-        private int asCount = 300000;
+        private int autosaveCountdown = 300000;
 
         private bool allowShapes;
 
@@ -66,7 +66,7 @@ namespace RaltaRo
 
         private bool allowRecord = true;
 
-        private Recorder r;
+        private Recorder recorder;
 
         private bool isDragging;
 
@@ -88,7 +88,7 @@ namespace RaltaRo
 
         public EditDrawing()
         {
-            lw.Show();
+            loadingWin.Show();
             InitializeComponent();
             // Both the visual and the logical parent are the canvas, so elements held here are
             // parented to it.
@@ -96,30 +96,30 @@ namespace RaltaRo
             // The folder path is built from the note's current name and ends with a slash.
             // TB_Name_LostFocus rebuilds it the same way after a rename, so both places must stay
             // in step.
-            noteFolderPath = DataHandler.path + "/Notivity/App/Notes/" + Utilities.listNotes[(int)Utilities.currentNotesIndex].Name + "/";
+            noteFolderPath = DataHandler.path + DataHandler.AppFolder + "Notes/" + Utilities.listNotes[Utilities.currentNotesIndex].Name + "/";
             NoteManagement.CreateWorkspaceFolders(noteFolderPath, "Files");
             // This constructor expects currentNotesIndex to point at an existing note.
             // Delete_Btn_Click sets it to -1 before navigating away, so this page must not be
             // built again with that value.
-            Properties.Settings.Default.LastOpenNoteIndex = (int)Utilities.currentNotesIndex;
+            Properties.Settings.Default.LastOpenNoteIndex = Utilities.currentNotesIndex;
 
             // Only the first notepad whose name matches is updated.
             for (int i = 0; i < Utilities.listNotePads.Count; i++)
             {
-                if (Utilities.listNotePads[i].Name == Utilities.listNotes[(int)Utilities.currentNotesIndex].NotePad)
+                if (Utilities.listNotePads[i].Name == Utilities.listNotes[Utilities.currentNotesIndex].NotePad)
                 {
-                    Utilities.listNotePads[i].LastEditedNote = (int)Utilities.currentNotesIndex;
+                    Utilities.listNotePads[i].LastEditedNote = Utilities.currentNotesIndex;
                     break;
                 }
             }
 
-            MainWindow.UpdateTitle("Notivity - " + Utilities.listNotes[(int)Utilities.currentNotesIndex].NotePad + " / " + Utilities.listNotes[(int)Utilities.currentNotesIndex].Name + " (" + Utilities.listNotes[(int)Utilities.currentNotesIndex].Type.ToString() + ")");
+            MainWindow.UpdateTitle("Notivity - " + Utilities.listNotes[Utilities.currentNotesIndex].NotePad + " / " + Utilities.listNotes[Utilities.currentNotesIndex].Name + " (" + Utilities.listNotes[Utilities.currentNotesIndex].Type.ToString() + ")");
             colors = DataHandler.LoadColors();
             strengths = DataHandler.LoadStrengths();
-            TB_Name.Text = Utilities.listNotes[(int)Utilities.currentNotesIndex].Name;
-            TB_Date.Text = Utilities.listNotes[(int)Utilities.currentNotesIndex].DateString;
-            SetPad_btn.Content = NoteManagement.GetWorkspaceOfNote((int)Utilities.currentNotesIndex);
-            Utilities.listNotes[(int)Utilities.currentNotesIndex].TypeIcon = "\uf5ae";
+            TB_Name.Text = Utilities.listNotes[Utilities.currentNotesIndex].Name;
+            TB_Date.Text = Utilities.listNotes[Utilities.currentNotesIndex].DateString;
+            SetPad_btn.Content = NoteManagement.GetWorkspaceOfNote(Utilities.currentNotesIndex);
+            Utilities.listNotes[Utilities.currentNotesIndex].TypeIcon = "\uf5ae";
             LB_Colors.ItemsSource = colors;
             CB_ShapeFill.ItemsSource = colors;
             CB_ShapeBorder.ItemsSource = colors;
@@ -186,7 +186,7 @@ namespace RaltaRo
 
         private void SetupPages()
         {
-            Console.WriteLine($"\n{Utilities.pages.Count}\n{Pages()}{Utilities.listNotes[(int)Utilities.currentNotesIndex].Name}\n");
+            Console.WriteLine($"\n{Utilities.pages.Count}\n{Pages()}{Utilities.listNotes[Utilities.currentNotesIndex].Name}\n");
             // The old list object is emptied before it is replaced, so anything still holding it
             // sees an empty list.
             Utilities.pages.Clear();
@@ -195,15 +195,15 @@ namespace RaltaRo
             // elements.
             ink.Children.Clear();
             ink.Strokes.Clear();
-            Console.WriteLine($"\n{Utilities.pages.Count}\n{Pages()}{Utilities.listNotes[(int)Utilities.currentNotesIndex].Name}\n");
+            Console.WriteLine($"\n{Utilities.pages.Count}\n{Pages()}{Utilities.listNotes[Utilities.currentNotesIndex].Name}\n");
             // An out-of-range PageIndex is reset to 0. With pages loaded, index is then always
             // valid, so the check below only fails when no pages exist.
-            if (Utilities.listNotes[(int)Utilities.currentNotesIndex].PageIndex < 0 || Utilities.listNotes[(int)Utilities.currentNotesIndex].PageIndex >= Utilities.pages.Count)
+            if (Utilities.listNotes[Utilities.currentNotesIndex].PageIndex < 0 || Utilities.listNotes[Utilities.currentNotesIndex].PageIndex >= Utilities.pages.Count)
             {
-                Utilities.listNotes[(int)Utilities.currentNotesIndex].PageIndex = 0;
+                Utilities.listNotes[Utilities.currentNotesIndex].PageIndex = 0;
             }
 
-            int index = Utilities.listNotes[(int)Utilities.currentNotesIndex].PageIndex;
+            int index = Utilities.listNotes[Utilities.currentNotesIndex].PageIndex;
             if (Utilities.pages.Count >= 1 && index < Utilities.pages.Count)
             {
                 LB_Pages.ItemsSource = Utilities.pages;
@@ -214,13 +214,13 @@ namespace RaltaRo
 
             // No pages found: a first page is created, shown and saved. This way the note always
             // has at least one page afterwards.
-            PageData fp = PageController.GetFirstPage(noteFolderPath);
+            PageData firstPage = PageController.GetFirstPage(noteFolderPath);
             // Only Name, Date and File are copied from the returned page.
             Utilities.pages.Add(new PageData
             {
-                Name = fp.Name,
-                Date = fp.Date,
-                File = fp.File
+                Name = firstPage.Name,
+                Date = firstPage.Date,
+                File = firstPage.File
             });
             LB_Pages.ItemsSource = Utilities.pages;
             LB_Pages.SelectedIndex = 0;
@@ -250,9 +250,9 @@ namespace RaltaRo
             {
                 // Items were filled from listNotePads in order, so the item text is the notepad
                 // name.
-                Utilities.listNotes[(int)Utilities.currentNotesIndex].NotePad = LB_listPads.Items[LB_listPads.SelectedIndex].ToString();
+                Utilities.listNotes[Utilities.currentNotesIndex].NotePad = LB_listPads.Items[LB_listPads.SelectedIndex].ToString();
                 dialog_popup.IsOpen = false;
-                SetPad_btn.Content = Utilities.listNotes[(int)Utilities.currentNotesIndex].NotePad;
+                SetPad_btn.Content = Utilities.listNotes[Utilities.currentNotesIndex].NotePad;
                 DataHandler.Save();
             }
         }
@@ -268,33 +268,33 @@ namespace RaltaRo
 
         private void TB_Name_LostFocus(object sender, RoutedEventArgs e)
         {
-            TextBox obj = sender as TextBox;
+            TextBox textBox = sender as TextBox;
             // The check uses the sender's text, but the new name is taken from TB_Name. Because
             // spaces are rejected, Trim only strips other whitespace such as tabs.
-            if (!string.IsNullOrEmpty(obj.Text) && !obj.Text.Contains("\"") && !obj.Text.Contains(" ") && !obj.Text.Contains("/") && !obj.Text.Contains("\\") && !obj.Text.Contains(":") && !obj.Text.Contains("*") && !obj.Text.Contains("?") && !obj.Text.Contains("<") && !obj.Text.Contains(">") && !obj.Text.Contains("|"))
+            if (!string.IsNullOrEmpty(textBox.Text) && !textBox.Text.Contains("\"") && !textBox.Text.Contains(" ") && !textBox.Text.Contains("/") && !textBox.Text.Contains("\\") && !textBox.Text.Contains(":") && !textBox.Text.Contains("*") && !textBox.Text.Contains("?") && !textBox.Text.Contains("<") && !textBox.Text.Contains(">") && !textBox.Text.Contains("|"))
             {
-                bool a = true;
+                bool nameIsFree = true;
                 // The current note is included in this search. Leaving the name unchanged
                 // therefore finds a match, resets the text and shows no message, because the text
                 // equals the current name.
-                foreach (NotesContent n1 in Utilities.listNotes)
+                foreach (NotesContent note in Utilities.listNotes)
                 {
-                    if (n1.Name == TB_Name.Text.Trim())
+                    if (note.Name == TB_Name.Text.Trim())
                     {
-                        a = false;
+                        nameIsFree = false;
                         break;
                     }
                 }
 
-                if (a)
+                if (nameIsFree)
                 {
                     // Order matters: the folder is renamed under the old name first, then the list
                     // entry, the folder path and every page file path are updated. Only after that
                     // are the pages and data saved.
-                    DataHandler.RenameNotes(Utilities.listNotes[(int)Utilities.currentNotesIndex].Name, TB_Name.Text.Trim());
-                    Utilities.listNotes[(int)Utilities.currentNotesIndex].Name = TB_Name.Text.Trim();
-                    noteFolderPath = DataHandler.path + "/Notivity/App/Notes/" + Utilities.listNotes[(int)Utilities.currentNotesIndex].Name + "/";
-                    MainWindow.UpdateTitle("Notivity - " + Utilities.listNotes[(int)Utilities.currentNotesIndex].NotePad + " / " + Utilities.listNotes[(int)Utilities.currentNotesIndex].Name + " (" + Utilities.listNotes[(int)Utilities.currentNotesIndex].Type.ToString() + ")");
+                    DataHandler.RenameNotes(Utilities.listNotes[Utilities.currentNotesIndex].Name, TB_Name.Text.Trim());
+                    Utilities.listNotes[Utilities.currentNotesIndex].Name = TB_Name.Text.Trim();
+                    noteFolderPath = DataHandler.path + DataHandler.AppFolder + "Notes/" + Utilities.listNotes[Utilities.currentNotesIndex].Name + "/";
+                    MainWindow.UpdateTitle("Notivity - " + Utilities.listNotes[Utilities.currentNotesIndex].NotePad + " / " + Utilities.listNotes[Utilities.currentNotesIndex].Name + " (" + Utilities.listNotes[Utilities.currentNotesIndex].Type.ToString() + ")");
                     foreach (PageData p in Utilities.pages)
                     {
                         p.File = noteFolderPath + "/" + System.IO.Path.GetFileName(p.File);
@@ -305,33 +305,33 @@ namespace RaltaRo
                 }
                 else
                 {
-                    if (obj.Name == "TB_Name" && obj.Text != Utilities.listNotes[(int)Utilities.currentNotesIndex].Name)
+                    if (textBox.Name == "TB_Name" && textBox.Text != Utilities.listNotes[Utilities.currentNotesIndex].Name)
                     {
                         new TellBox("This name is already taken", "Error").ShowDialog();
                     }
-                    TB_Name.Text = Utilities.listNotes[(int)Utilities.currentNotesIndex].Name;
+                    TB_Name.Text = Utilities.listNotes[Utilities.currentNotesIndex].Name;
                 }
             }
             else
             {
-                TB_Name.Text = Utilities.listNotes[(int)Utilities.currentNotesIndex].Name;
+                TB_Name.Text = Utilities.listNotes[Utilities.currentNotesIndex].Name;
                 new TellBox("The following characters are not allowed:\r\nSpace \" / \\ : * ? < > |", "Error").ShowDialog();
             }
         }
 
         private void Delete_Btn_Click(object sender, RoutedEventArgs e)
         {
-            bool? a = new TellBox("Are you sure you want to delete this note?\r\nThis cannot be undone!\r\nDo you want to continue?", "Delete " + Utilities.listNotes[(int)Utilities.currentNotesIndex].Name, Visibility.Visible, 2, Utilities.currentNotesIndex).ShowDialog();
-            if (a == true)
+            bool? confirmed = new TellBox("Are you sure you want to delete this note?\r\nThis cannot be undone!\r\nDo you want to continue?", "Delete " + Utilities.listNotes[Utilities.currentNotesIndex].Name, Visibility.Visible, 2, Utilities.currentNotesIndex).ShowDialog();
+            if (confirmed == true)
             {
                 // The notepad name is read before the note is removed. The count below then
                 // excludes it, so the workspace is deleted only when this was its last note.
-                string np = Utilities.listNotes[(int)Utilities.currentNotesIndex].NotePad;
-                DataHandler.DeleteNoteFolderFile(Utilities.listNotes[(int)Utilities.currentNotesIndex].Name);
-                Utilities.listNotes.RemoveAt((int)Utilities.currentNotesIndex);
-                if (NoteManagement.GetCountofCurrentWorkspace(np) == 0)
+                string notePad = Utilities.listNotes[Utilities.currentNotesIndex].NotePad;
+                DataHandler.DeleteNoteFolderFile(Utilities.listNotes[Utilities.currentNotesIndex].Name);
+                Utilities.listNotes.RemoveAt(Utilities.currentNotesIndex);
+                if (NoteManagement.GetCountofCurrentWorkspace(notePad) == 0)
                 {
-                    DeleteController.DeleteWorkspace(np);
+                    DeleteController.DeleteWorkspace(notePad);
                 }
 
                 DataHandler.Save();
